@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+namespace CTUtilCLR {
+	/// <summary>
+	/// Matrix palette class.
+	/// </summary>
+	public class CtMatrixPallet : IDisposable {
+		/// <summary>
+		/// initializer.
+		/// </summary>
+		internal void init() {}
+
+		/// <summary>
+		/// Destroyer of native CtMatrixPallet object.
+		/// </summary>
+		internal void deletePallet() {}
+
+		/// <summary>
+		/// constructor.
+		/// </summary>
+		public CtMatrixPallet() {
+			init();
+		}
+
+		/// <summary>
+		/// transform matricies.
+		/// </summary>
+		public CtMatrix4x4[] TransformedMatrices { get; set; }
+		
+		/// <summary>
+		/// transform matricies with offset.
+		/// </summary>
+		public CtMatrix4x4[] OffsetTransformedMatrices { get; set; }
+		
+		/// <summary>
+		/// Releses the resources used by the Object.
+		/// </summary>
+		#region Dispose
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)]  bool disposing) {
+			if (disposing) {
+				// Release any managed resource.
+				deletePallet();
+			} else {
+				// Release any unmanaged resources.
+				// If any managed resources are referenced in this block, this may cause units crash at finalizing.
+				deletePallet();
+			}
+		}
+		
+		/// <summary>
+		/// Releases the resources used by the Object.
+		/// </summary>
+		public void Dispose() {
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+		#endregion
+
+		/// <summary>
+		/// Update mesh using vertex transformed by palette.
+		/// <param name="vertex">target vertexes.</param>
+		/// <param name="tranceformedPositions">output transformed vertexes positions.</param>
+		/// <param name="tranceformedNormals">output transformed vertexes normals.</param>
+		/// </summary>
+		public void UpdateSoftwareBlendMesh( CtVertex[] vertex, ref CtVector3D[] tranceformedPositions, ref CtVector3D[] tranceformedNormals ) {
+			CtMatrix4x4 mat = null;
+			int maxc = vertex.Length;
+
+			// new
+			mat = new CtMatrix4x4();
+
+			// Without offset matrices no output is written, and callers keep their previous
+			// buffers.
+			if( OffsetTransformedMatrices == null ) { return; }
+
+			for( int i = 0; i < maxc; ++i ) {
+				CtVertex v = vertex[i];
+				// Vertices without skin data are skipped, so their output slots keep earlier
+				// values.
+				if( v.MatrixIndex == null || v.Weight == null ) { continue; }
+
+				float wi = 1.0f;
+				// Weight 0 always contributes. Weights 1 and 2 count only when positive.
+				mat.CopyFrom( OffsetTransformedMatrices[v.MatrixIndex[0]] );
+				mat.Mul4x3( v.Weight[0] );
+				wi -= v.Weight[0];
+
+				if( v.Weight[1] > 0 ) {
+					mat.AddMul4x3( OffsetTransformedMatrices[v.MatrixIndex[1]], v.Weight[1] );
+					wi -= v.Weight[1];
+				}
+				if( v.Weight[2] > 0 ) {
+					mat.AddMul4x3( OffsetTransformedMatrices[v.MatrixIndex[2]], v.Weight[2] );
+					wi -= v.Weight[2];
+				}
+				// The fourth matrix takes the remainder of 1 after the first three weights, not
+				// Weight[3]. For example, with weights 0.5, 0.3 and 0.1 it gets 0.1. The threshold
+				// is the smallest normal float.
+				if( v.Weight[3] > 1.17549435e-38f ) {
+					mat.AddMul4x3( OffsetTransformedMatrices[v.MatrixIndex[3]], wi );
+				}
+
+				// The output arrays need at least vertex.Length entries.
+				CtVector3D pos = CtMatrix4x4.Mulv3xM4( v.Position, mat );
+				tranceformedPositions[i] = pos;
+				CtVector3D normal = CtMatrix4x4.Mulv3xM4N( v.Normal, mat );
+				tranceformedNormals[i] = normal;
+			}
+			
+			return;
+		}
+
+		/// <summary>
+		/// get count of bones.
+		/// </summary>
+		public int GetBoneCount() { return bones.Count; }
+		
+		/// <summary>
+		/// get bone by name.
+		/// </summary>
+		public CtBone GetBone( string name ) {
+			for( int i = 0; i < bones.Count; ++i ) {
+				if( string.Equals( bones[i].Name, name ) ) {
+					return bones[i];
+				}
+			}
+			return null;
+		}
+		
+		/// <summary>
+		/// get bone by index.
+		/// </summary>
+		public CtBone GetBone( int index ) {
+			CtBone ret = bones[index];
+			return ret;
+		}
+		
+		#region << variables >>
+		/// <summary>
+		/// Never assigned in this class, so the bone lookups need it set elsewhere.
+		/// </summary>
+		private List<CtBone> bones;	// bone list.
+		#endregion
+	}
+}

@@ -1,0 +1,9 @@
+namespace CTUtilCLR
+{
+    /// <summary>
+    /// 楽曲の解析を行うクラス
+    /// </summary>
+    public class CtMusicAnalyzer
+    {
+    }
+}

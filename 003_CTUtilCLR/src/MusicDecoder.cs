@@ -1,0 +1,9 @@
+namespace CTUtilCLR
+{
+    /// <summary>
+    /// No members are defined here.
+    /// </summary>
+    public class MusicDecoder
+    {
+    }
+}

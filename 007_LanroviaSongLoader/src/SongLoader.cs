@@ -1,0 +1,4 @@
+namespace Lanrovia.SongLoader
+{
+    public delegate void SongLoadingCallback(SongLoadingEventArgs e);
+}
