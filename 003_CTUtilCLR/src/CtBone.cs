@@ -19,9 +19,13 @@ namespace CTUtilCLR {
 		/// initializing only. don't need to call this method.
 		/// </summary>
 		internal unsafe CtBone( CT_Bone_c *b ) {
-			// The native bone is not read, so this gives the same defaults as the public
-			// constructor.
 			init();
+			Name = new string( b->name );
+			Module1.CT_M4x4_Copy( OffsetMatrix.mat, &b->offsetMatrix );
+			Module1.CT_M4x4_Copy( InitMatrix.mat, &b->initMatrix );
+			Module1.CT_M4x4_Copy( TransformMatrix.mat, &b->transformMatrix );
+			MatrixIndex = b->matrixIndex;
+			Attribute = b->attribute;
 		}
 
 		/// <summary>

@@ -62,6 +62,78 @@ namespace CTUtilCLR {
 		}
 
 		/// <summary>
+		/// create box mesh, centered on the origin.
+		/// </summary>
+		public static CtBufferedVerticesMesh CreateBox( float w, float h, float d ) {
+			CtBufferedVerticesMesh ret = new CtBufferedVerticesMesh();
+			float x = w / 2.0f, y = h / 2.0f, z = d / 2.0f;
+			// 面ごとに法線と、その面の4隅 (外から見て時計回り)
+			float[][] sides = {
+				new float[] { 0, 0, -1,  -x, y, -z,  x, y, -z,  x, -y, -z,  -x, -y, -z },
+				new float[] { 0, 0, 1,   x, y, z,  -x, y, z,  -x, -y, z,  x, -y, z },
+				new float[] { -1, 0, 0,  -x, y, z,  -x, y, -z,  -x, -y, -z,  -x, -y, z },
+				new float[] { 1, 0, 0,   x, y, -z,  x, y, z,  x, -y, z,  x, -y, -z },
+				new float[] { 0, 1, 0,   -x, y, z,  x, y, z,  x, y, -z,  -x, y, -z },
+				new float[] { 0, -1, 0,  -x, -y, -z,  x, -y, -z,  x, -y, z,  -x, -y, z },
+			};
+			foreach( float[] s in sides ) {
+				int b = ret.BufferedVertices.Count;
+				for( int i = 0; i < 4; ++i ) {
+					CtVertex v = new CtVertex();
+					v.Position = new CtVector3D( s[3 + i * 3], s[4 + i * 3], s[5 + i * 3] );
+					v.Normal = new CtVector3D( s[0], s[1], s[2] );
+					v.UV = new CtVector2D( ( i == 1 || i == 2 ) ? 1.0f : 0.0f, ( i >= 2 ) ? 1.0f : 0.0f );
+					v.VertexID = b + i;
+					ret.BufferedVertices.Add( v );
+				}
+				ret.addFace( b, b + 1, b + 2 );
+				ret.addFace( b, b + 2, b + 3 );
+			}
+			ret.UpdateNoneSoftwareBlendMesh();
+			return ret;
+		}
+
+		/// <summary>
+		/// create sphere mesh, centered on the origin.
+		/// </summary>
+		public static CtBufferedVerticesMesh CreateSphere( float radius, int stack, int slice ) {
+			CtBufferedVerticesMesh ret = new CtBufferedVerticesMesh();
+			for( int i = 0; i <= stack; ++i ) {
+				double phi = System.Math.PI * i / stack;
+				for( int j = 0; j <= slice; ++j ) {
+					double theta = 2.0 * System.Math.PI * j / slice;
+					CtVertex v = new CtVertex();
+					v.Normal = new CtVector3D( (float)( System.Math.Sin( phi ) * System.Math.Cos( theta ) ), (float)System.Math.Cos( phi ), (float)( System.Math.Sin( phi ) * System.Math.Sin( theta ) ) );
+					v.Position = v.Normal * radius;
+					v.UV = new CtVector2D( (float)j / slice, (float)i / stack );
+					v.VertexID = ret.BufferedVertices.Count;
+					ret.BufferedVertices.Add( v );
+				}
+			}
+			for( int i = 0; i < stack; ++i ) {
+				for( int j = 0; j < slice; ++j ) {
+					int a = i * ( slice + 1 ) + j, b = a + slice + 1;
+					ret.addFace( a, a + 1, b + 1 );
+					ret.addFace( a, b + 1, b );
+				}
+			}
+			ret.UpdateNoneSoftwareBlendMesh();
+			return ret;
+		}
+
+		void addFace( int v0, int v1, int v2 ) {
+			CtBufferedFace f = new CtBufferedFace();
+			f.VertexIndex0 = v0;
+			f.VertexIndex1 = v1;
+			f.VertexIndex2 = v2;
+			f.MaterialIndex = 0;
+			CtVector3D e1 = BufferedVertices[v1].Position - BufferedVertices[v0].Position;
+			CtVector3D e2 = BufferedVertices[v2].Position - BufferedVertices[v0].Position;
+			f.FaceNormal = CtVector3D.Normalize( new CtVector3D( e1.Y * e2.Z - e1.Z * e2.Y, e1.Z * e2.X - e1.X * e2.Z, e1.X * e2.Y - e1.Y * e2.X ) );
+			BufferedFaces.Add( f );
+		}
+
+		/// <summary>
 		/// constructor.
 		/// </summary>
 		public CtBufferedVerticesMesh() {

@@ -10,7 +10,9 @@ namespace CTUtilCLR {
 		/// <summary>
 		/// initializer.
 		/// </summary>
-		internal void init() {}
+		internal void init() {
+			bones = new List<CtBone>();
+		}
 
 		/// <summary>
 		/// Destroyer of native CtMatrixPallet object.
@@ -22,6 +24,22 @@ namespace CTUtilCLR {
 		/// </summary>
 		public CtMatrixPallet() {
 			init();
+		}
+
+		/// <summary>
+		/// constructor. each bone gets its palette slot in list order.
+		/// </summary>
+		public CtMatrixPallet( List<CtBone> boneList ) {
+			init();
+			bones.AddRange( boneList );
+			TransformedMatrices = new CtMatrix4x4[ bones.Count ];
+			OffsetTransformedMatrices = new CtMatrix4x4[ bones.Count ];
+			for( int i = 0; i < bones.Count; ++i ) {
+				bones[i].MatrixPallet = this;
+				bones[i].MatrixIndex = (uint)i;
+				TransformedMatrices[i] = CtMatrix4x4.UnitMatrix();
+				OffsetTransformedMatrices[i] = CtMatrix4x4.UnitMatrix();
+			}
 		}
 
 		/// <summary>
@@ -138,9 +156,6 @@ namespace CTUtilCLR {
 		}
 		
 		#region << variables >>
-		/// <summary>
-		/// Never assigned in this class, so the bone lookups need it set elsewhere.
-		/// </summary>
 		private List<CtBone> bones;	// bone list.
 		#endregion
 	}

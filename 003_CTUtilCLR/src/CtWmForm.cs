@@ -65,9 +65,7 @@ namespace CTUtilCLR
 
         protected override void OnMouseWheel(MouseEventArgs e)
         {
-            // The wheel is forwarded through wm.MouseDown, so the window manager gets it as a
-            // press event.
-            if (wm != null && wm.MouseDown(e) == CtWMEventResponse.Dispatched)
+            if (wm != null && wm.MouseWheel(e) == CtWMEventResponse.Dispatched)
             {
                 Refresh();
             }
