@@ -176,4 +176,36 @@ public class CTUtilCLRTests
         Near(new CtVector3D(3.5f, 10, 0), pos[0]);
         Near(new CtVector3D(0, 1, 0), nrm[0]);
     }
+
+    class Host : CtWmControl
+    {
+        public void Down(System.Windows.Forms.MouseEventArgs e) { OnMouseDown(e); }
+        public void Wheel(System.Windows.Forms.MouseEventArgs e) { OnMouseWheel(e); }
+    }
+
+    [Fact]
+    public void HostsMakeTheirInterfaceAndPassUntakenMouseEventsOn()
+    {
+        var host = new Host { Size = new Size(200, 100) };
+        CtGraphicsInterface gi = host.CreateGraphicsInterface();
+        Assert.Same(gi, host.GraphicsInterface);
+        Assert.NotNull(host.WindowManager);
+        int downs = 0, wheels = 0;
+        host.MouseDown += (s, e) => downs++;
+        host.MouseWheel += (s, e) => wheels++;
+        var e0 = new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 5, 5, 120);
+        host.Down(e0);
+        host.Wheel(e0);
+        Assert.Equal(1, downs);
+        Assert.Equal(1, wheels);
+
+        var canvas = new CTWMCanvas { Size = new Size(64, 48) };
+        CtGraphicsInterface cgi = canvas.WMCanvasInit();
+        Assert.NotNull(cgi);
+        cgi.BeginDraw();
+        cgi.World = CtMatrix4x4.Translate(1, 2, 3);
+        Near(new CtVector3D(1, 2, 3), CtVector3D.Zero * cgi.World);
+        cgi.EndDraw();
+        canvas.Dispose();
+    }
 }
