@@ -424,6 +424,8 @@ namespace Lanrovia.SongLoader
                             td.Beats = lastBeats;
                         }
                     }
+                    // The kept Beats are those of the best span, so its span goes with them.
+                    td.BeatSpan = maxSpan;
                     td.EvaluateValue = td.Evaluate();
                     td.BeatSpan = (float)td.ComputeReliableSpan();
 

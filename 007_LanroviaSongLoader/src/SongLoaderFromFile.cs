@@ -32,16 +32,21 @@ namespace Lanrovia.SongLoader
             string extension = Path.GetExtension(fileName).ToLower();
             if (extension.Equals(".msong"))
             {
+                info = new SongInformation();
+                // Each pass reads the file from its start: a pass leaves its stream at the end
+                // (or closed, for the text format).
                 using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                 {
-                    info = new SongInformation();
                     LoadMMAX(info, fs, true);
-                    LoadMMAX(info, fs, false);
-					// Set after both passes so the path of the .msong file itself replaces any
-					// MusicFileName read from the header.
-					info.MusicFileName  = fileName;
-					info.CanPlay = true;
                 }
+                using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+                {
+                    LoadMMAX(info, fs, false);
+                }
+				// Set after both passes so the path of the .msong file itself replaces any
+				// MusicFileName read from the header.
+				info.MusicFileName  = fileName;
+				info.CanPlay = true;
             }
             // Set to 1.0 even when the extension is not .msong and null is returned.
             this.progressRate = 1.0;
