@@ -148,10 +148,10 @@ namespace Lanrovia.SongLoader
         private const int hdBandCount = 32;
 
         /// <summary>
-        /// Decoders by extension: the player adds the plug-ins it loads; the first that takes an
-        /// extension decodes it.
+        /// Decoders by extension: the built-in mp3 decoder, before which the player puts the plug-ins
+        /// it loads; the first that takes an extension decodes it.
         /// </summary>
-        public static readonly List<IAudioDecoder> AudioDecoders = new List<IAudioDecoder>();
+        public static readonly List<IAudioDecoder> AudioDecoders = new List<IAudioDecoder> { new Mp3AudioDecoder() };
 
         public event SongLoadingCallback Loading;
 
