@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Lanrovia.Common.DanceMotion;
 
 namespace Lanrovia.Common.Song
 {
@@ -44,5 +45,29 @@ namespace Lanrovia.Common.Song
         /// Index of the repeated segment this measure starts in, or -1.
         /// </summary>
         public int SegmentCategory = -1;
+        /// <summary>
+        /// The motion the dance maker gave this measure, and how often it plays there.
+        /// </summary>
+        public IDanceMotion AssignedDanceMotion;
+        public int MotionRepeatCount;
+    }
+
+    /// <summary>
+    /// A phrase: consecutive measures that one chain of motions dances.
+    /// </summary>
+    public class BattutaGroup
+    {
+        public List<Battuta> Leaves = new List<Battuta>();
+        public BattutaCategory Category = BattutaCategory.NormalPhrase;
+
+        public List<Battuta> AllLeaves
+        {
+            get { return Leaves; }
+        }
+
+        public bool IsContainSabi
+        {
+            get { return Leaves.Exists(b => b.Category == BattutaCategory.Sabi); }
+        }
     }
 }

@@ -178,7 +178,7 @@ namespace Lanrovia.Maker {
             {
                 MotionChain chain = new MotionChain();
                 var currentPos = new CtVector3D(0, 0, 0);
-                Random rnd = new Random();
+                Random rnd = chainRandom;
 
                 signaturePhrase.Category = BattutaCategory.SignaturePose;
                 walkPhrase.Category = BattutaCategory.Walk;
@@ -395,7 +395,7 @@ namespace Lanrovia.Maker {
                 if(chainElement != null) {
                     chain.AddElement(chainElement);
                     var information = chainElement.Motion.GetDanceMotionInformation(danceModel);
-                    dancerPosition = dancerPosition + information.Displacement;
+                    dancerPosition = dancerPosition + information.Displacement * chainElement.RepeatCount;
                 }
             }
             return chain;
@@ -403,7 +403,7 @@ namespace Lanrovia.Maker {
 
         /// <summary>
         /// Chooses one motion per step for the group's measures, starting after lastMotion.
-        /// dancerPosition moves by each chosen displacement. Returns null when no motion fits a
+        /// dancerPosition moves by each chosen displacement, once per repetition. Returns null when no motion fits a
         /// step.
         /// </summary>
         public MotionChain CreateChain(List<IDanceMotion> motionList, BattutaGroup bg, ref CtVector3D dancerPosition, IDanceModel danceModel, IDanceMotion lastMotion) {
@@ -412,7 +412,9 @@ namespace Lanrovia.Maker {
 
             bool isBattutaContainSabi = bg.IsContainSabi;
 
-            Random rnd = new Random();
+            // One generator for all attempts: a new one per attempt is seeded from the clock, and
+            // attempts within one tick would repeat the same chain.
+            Random rnd = chainRandom;
 
             IDanceMotion preMotion = lastMotion;
 
@@ -651,7 +653,7 @@ namespace Lanrovia.Maker {
                 if(chainElement != null) {
                     chain.AddElement(chainElement);
                     var information = chainElement.Motion.GetDanceMotionInformation(danceModel);
-                    dancerPosition = dancerPosition + information.Displacement;
+                    dancerPosition = dancerPosition + information.Displacement * chainElement.RepeatCount;
                 }
             }
             chain.LastPosition = dancerPosition;
