@@ -51,7 +51,8 @@ namespace BrasaZo
                     for (int i = 0; (i < 2048) && ((2048 * buffer) + i < Bytes.Length); i++)
                         input[i] = (float)((Bytes[2048 * buffer + i] - 128.0) / 127.0);
 
-                    WaveAnalyzer.FFT(input, fftY, ref fftX, ref fftY, size);
+                    // A real signal: the imaginary input is zero for every block.
+                    WaveAnalyzer.FFT(input, new float[FFT_SIZE], ref fftX, ref fftY, size);
 
                     // Starts at bin 1, skipping the DC component.
                     int j = 1;
@@ -114,7 +115,8 @@ namespace BrasaZo
                     for (int i = 0; (i < 2048) && (dis + i < Bytes.Length); i++)
                         input[i] = (float)((Bytes[dis + i] - 128.0) / 127.0);
 
-                    WaveAnalyzer.FFT(input, fftY, ref fftX, ref fftY, size);
+                    // A real signal: the imaginary input is zero for every block.
+                    WaveAnalyzer.FFT(input, new float[FFT_SIZE], ref fftX, ref fftY, size);
 
                     int j = 1;
                     int used = 64;

@@ -125,9 +125,10 @@ namespace BrasaZo
                 Uri fileUri = new Uri(this.currentSongInfo.MusicFileName);
                 relativeUri = basePath.MakeRelativeUri(fileUri);
                 string savePathToFile = relativeUri.ToString();
-                // MakeRelativeUri returns an escaped, slash-separated string; decoding restores
-                // spaces and other escaped characters before converting to Windows separators.
-                savePathToFile = HttpUtility.UrlDecode(savePathToFile).Replace('/', '\\');
+                // MakeRelativeUri returns an escaped, slash-separated string; unescaping restores
+                // spaces and other escaped characters (and keeps '+') before converting to Windows
+                // separators.
+                savePathToFile = Uri.UnescapeDataString(savePathToFile).Replace('/', '\\');
                 sw.WriteLine("SongFile," + savePathToFile);
 
                 // If the Json file exists, write it.
@@ -138,7 +139,7 @@ namespace BrasaZo
                 {
                     fileUri = new Uri(jsonFileName);
                     savePathToFile = basePath.MakeRelativeUri(fileUri).ToString();
-                    savePathToFile = HttpUtility.UrlDecode(savePathToFile).Replace('/', '\\');
+                    savePathToFile = Uri.UnescapeDataString(savePathToFile).Replace('/', '\\');
                     sw.WriteLine("JsonFile," + savePathToFile);
                 }
 
@@ -223,6 +224,21 @@ namespace BrasaZo
                             eb.Battuta.MotionRepeatCount = int.Parse(list[5]);
                             this.evBattutas.Add(eb);
                         }
+                    }
+                }
+            }
+
+            // The stored assignments go to the song's own measures, which MakeDance reads.
+            if (this.currentSongInfo != null)
+            {
+                foreach (var eb in this.evBattutas)
+                {
+                    if (eb.Battuta.BattutaIndex < this.currentSongInfo.Battutas.Count)
+                    {
+                        Battuta b = this.currentSongInfo.Battutas[eb.Battuta.BattutaIndex];
+                        b.AssignedDanceMotion = eb.Battuta.AssignedDanceMotion;
+                        b.MotionRepeatCount = eb.Battuta.MotionRepeatCount;
+                        eb.Battuta = b;
                     }
                 }
             }
