@@ -79,6 +79,9 @@ namespace MotionStudio
             string charGstageDataDir = Path.Combine(
                 Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Torsavia");
             PlayerSetting.TorsaviaDataFolder = charGstageDataDir;
+            // Every data path is built on these two, so a first run needs them.
+            PlayerSetting.CharaminDataFolder = Path.Combine(LanroviaApplicationUtil.ApplicationDataDirectory, "data");
+            PlayerSetting.ModelFolder = Path.Combine(LanroviaApplicationUtil.ApplicationDataDirectory, "models");
 
             InitialMovieFolder = Environment.GetFolderPath(
                 Environment.SpecialFolder.Personal);
@@ -200,6 +203,9 @@ namespace MotionStudio
                 }
             }
            
+            // The file holds the password encoded (SaveSetting); applying the encoding again gives it back.
+            this.ShopAccountPassword = Api.Encrypt16String(this.ShopAccountPassword, OMP.OmpDrm.PCID);
+
             // The DRM key and user name are pushed to OmpDrm only after the whole file is read, so
             // the values loaded last are the ones that take effect.
             OMP.OmpDrm.DrmKey = DRMKey;

@@ -439,6 +439,57 @@ namespace MotionStudio
 			}
 		}
 
+		/// <summary>
+		/// Restores the saved library (each analysis the resource list names, then each playable
+		/// object with its analysis) and keeps every song loaded from now on: its analysis and
+		/// playable object are saved and listed.
+		/// </summary>
+		public static void LoadLibrary()
+		{
+			LanroviaDataManager manager = LanroviaDataManager.GetManager();
+			manager.SongLoadedHandler = si =>
+			{
+				AddSongInformation(si);
+				LanroviaPlayableObject mpo = new LanroviaPlayableObject(si);
+				AddPlayableObject(mpo);
+				return mpo;
+			};
+			Dictionary<string, SongInformation> songs = new Dictionary<string, SongInformation>();
+			List<DataResourcePath> paths = new List<DataResourcePath>(LoadDataPaths());
+			foreach (DataResourcePath path in paths)
+			{
+				if (path.DataType != DataResourceType.SongInformation || !File.Exists(path.DataPath)) continue;
+				try
+				{
+					SongInformation si = new SongInformation();
+					using (FileStream fs = new FileStream(path.DataPath, FileMode.Open, FileAccess.Read))
+					{
+						// The beats' spectra stay in the file until the song is danced.
+						SongLoaderFromFile.LoadMMAX(si, fs, true);
+					}
+					si.SavedFileName = path.DataPath;
+					manager.AddSongInformation(si);
+					songs[path.DataPath] = si;
+				}
+				catch (Exception ex)
+				{
+					LanroviaErrorManager.WriteError(path.DataPath, ex);
+				}
+			}
+			foreach (DataResourcePath path in paths)
+			{
+				if (path.DataType != DataResourceType.PlayableObject || !File.Exists(path.DataPath)) continue;
+				SongInformation si;
+				string songFile = LanroviaPlayableObject.ReadSongInformationFileName(path.DataPath);
+				if (songFile != null && songs.TryGetValue(songFile, out si))
+				{
+					LanroviaPlayableObject mpo = new LanroviaPlayableObject(si);
+					mpo.SavedFileName = path.DataPath;
+					manager.AddPlayableObject(mpo);
+				}
+			}
+		}
+
 		public static List<DataResourcePath> LoadDataPaths()
 		{
 			// This is the shared static list itself, not a copy, so calling this twice appends
@@ -530,10 +581,8 @@ namespace MotionStudio
 		{
 			try
 			{
-				// This creates ApplicationDataDirectory, but the file is written under
-				// AnalyzedMusicSaveFolder. If that folder is missing the writer throws, and the
-				// empty catch below hides it.
-				Directory.CreateDirectory(ApplicationDataDirectory);
+				// The list is written under AnalyzedMusicSaveFolder, so that is the folder made.
+				Directory.CreateDirectory(Path.GetDirectoryName(DataResourceFileName));
 				using (StreamWriter streamWriter = new StreamWriter(DataResourceFileName))
 				{
 					foreach (DataResourcePath dataResourcePath in dataResourcePaths)
@@ -554,8 +603,9 @@ namespace MotionStudio
 					}
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
+				LanroviaErrorManager.WriteError("SaveDataPaths", ex);
 			}
 		}
 

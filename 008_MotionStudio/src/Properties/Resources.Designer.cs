@@ -47,6 +47,13 @@ namespace MotionStudio.Properties {
             }
         }
         
+        internal static System.Drawing.Icon icon {
+            get {
+                object obj = ResourceManager.GetObject("icon", resourceCulture);
+                return ((System.Drawing.Icon)(obj));
+            }
+        }
+        
         internal static System.Drawing.Bitmap ArrowDown16 {
             get {
                 object obj = ResourceManager.GetObject("ArrowDown16", resourceCulture);

@@ -64,10 +64,15 @@ namespace Lanrovia.Common.Song
         }
 
         /// <summary>
-        /// 小節の長さと最終拍の時刻を求める (after the measures are built).
+        /// 拍に通し番号を振り、小節の長さと最終拍の時刻を求める (after the measures are built).
+        /// The padding beats of a short measure get numbers too, so a saved song keeps them all.
         /// </summary>
         public void Initalize(bool isUseInitialData)
         {
+            for (int i = 0; i < Beats.Count; i++)
+            {
+                Beats[i].BeatNumber = i;
+            }
             for (int i = 0; i < Battutas.Count; i++)
             {
                 Battuta b = Battutas[i];
