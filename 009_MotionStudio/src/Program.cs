@@ -23,6 +23,8 @@ namespace MotionStudio
             LanroviaApplicationUtil.LoadApplicationSetting();
             LanroviaApplicationSetting setting = LanroviaApplicationUtil.ApplicationSetting;
             LanroviaUIResourceManager.CurrentLanguage = setting.CurrentLanguage;
+            LanroviaErrorManager.ErrorShown += LanroviaApplicationUtil.SendError;
+            LanroviaApplicationUtil.SendSystemInfo();
             CoffeeTimeUtil.Initialize();
             LoadPlugins();
             LoadMotions();

@@ -45,11 +45,19 @@ namespace Lanrovia.Common
             ShowErrorDialog(null, message, MessageBoxIcon.Error, ex);
         }
 
+        /// <summary>
+        /// Raised after an error is shown: its message, the stack where it was shown, its icon and
+        /// its exception (the player sends it as feedback when the user allows).
+        /// </summary>
+        public static event Action<string, string, MessageBoxIcon, Exception> ErrorShown;
+
         public static void ShowErrorDialog(IWin32Window owner, string message, MessageBoxIcon icon, Exception ex)
         {
             WriteError(message, ex);
             string text = ex == null ? message : message + "\r\n" + ex.Message;
             MessageBox.Show(owner, text, "Error", MessageBoxButtons.OK, icon);
+            Action<string, string, MessageBoxIcon, Exception> shown = ErrorShown;
+            if (shown != null) shown(message, Environment.StackTrace, icon, ex);
         }
     }
 }
