@@ -24,6 +24,9 @@ namespace MotionStudio
             LanroviaApplicationSetting setting = LanroviaApplicationUtil.ApplicationSetting;
             LanroviaUIResourceManager.CurrentLanguage = setting.CurrentLanguage;
             LanroviaErrorManager.ErrorShown += LanroviaApplicationUtil.SendError;
+            // The shop and the content library read the player's folders and account through these.
+            Charamin.Store.StoreUtil.UtilInfo = new OmpStoreUtilInfo();
+            TorsaviaApplicationUtilBase.Current = new TorsaviaUtil();
             LanroviaApplicationUtil.SendSystemInfo();
             CoffeeTimeUtil.Initialize();
             LoadPlugins();
