@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+using OmpPluginInstaller;
+using Xunit;
+
+public class PluginInstallerTests
+{
+    static string tempDir(string name)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "plugin-tests-" + Guid.NewGuid().ToString("N"), name);
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    [Fact]
+    public void PackageInstallsTheFolderWithItsSubfolders()
+    {
+        string source = tempDir("MyPlugin");
+        File.WriteAllText(Path.Combine(source, "a.dll"), "assembly");
+        Directory.CreateDirectory(Path.Combine(source, "data", "deep"));
+        File.WriteAllBytes(Path.Combine(source, "data", "deep", "b.bin"), new byte[] { 0, 1, 2, 255 });
+        // A download is saved under its URL-encoded address, with no extension.
+        string package = Path.Combine(Path.GetDirectoryName(source), "http%3a%2f%2f127.0.0.1%2fMyPlugin");
+        using (var bw = new BinaryWriter(File.Create(package))) PluginManager.CreatePluginPackage(source, bw);
+
+        string plugins = tempDir("plugins");
+        File.WriteAllText(Path.Combine(plugins, "a.dll"), "old");
+        Assert.True(PluginManager.InstallPlugin(package, plugins));
+        Assert.Equal("assembly", File.ReadAllText(Path.Combine(plugins, "a.dll")));
+        Assert.Equal(new byte[] { 0, 1, 2, 255 }, File.ReadAllBytes(Path.Combine(plugins, "data", "deep", "b.bin")));
+
+        File.WriteAllBytes(package, new byte[] { 5, 0, 0, 0, 3 });
+        Assert.False(PluginManager.InstallPlugin(package, tempDir("other")));
+        Assert.False(PluginManager.InstallPlugin(package + ".missing", plugins));
+    }
+
+    [Fact]
+    public void PluginListIsReadFromTheConfiguredServerInPlace()
+    {
+        // The installer's list address (its setting) points at this machine.
+        var listener = new HttpListener();
+        Type settings = typeof(PluginInformation).Assembly.GetType("OmpPluginInstaller.Properties.Settings");
+        object values = settings.GetProperty("Default").GetValue(null);
+        Uri url = new Uri((string)settings.GetProperty("PluginInfoURL").GetValue(values));
+        Assert.True(url.IsLoopback);
+        listener.Prefixes.Add(url.GetLeftPart(UriPartial.Authority) + "/");
+        listener.Start();
+        new Thread(() =>
+        {
+            var ctx = listener.GetContext();
+            byte[] body = Encoding.UTF8.GetBytes("# list\r\nDecoder\tOMP\tAudio decoding\thttp://127.0.0.1:8932/d.plgpkg\ttrue\r\n\r\nExtra\tSomeone\tNot needed\thttp://127.0.0.1:8932/e.plgpkg\tfalse\r\nbroken line\r\n");
+            ctx.Response.OutputStream.Write(body, 0, body.Length);
+            ctx.Response.Close();
+        }).Start();
+        try
+        {
+            var plugins = new List<PluginInformation> { new PluginInformation { Name = "stale" } };
+            List<PluginInformation> same = plugins;
+            List<PluginInformation> finished = null;
+            PluginInformation.LoadPluginInfo(ref plugins, list => finished = list);
+            Assert.Same(same, plugins);
+            Assert.Same(plugins, finished);
+            Assert.Equal(2, plugins.Count);
+            Assert.Equal("Decoder", plugins[0].Name);
+            Assert.Equal("OMP", plugins[0].Publisher);
+            Assert.Equal("Audio decoding", plugins[0].Description);
+            Assert.Equal("http://127.0.0.1:8932/d.plgpkg", plugins[0].URL);
+            Assert.True(plugins[0].AutoInstall);
+            Assert.False(plugins[1].AutoInstall);
+        }
+        finally
+        {
+            listener.Close();
+        }
+    }
+}
