@@ -257,6 +257,7 @@ namespace Torsavia.StageEditor
 		}
 		public void SaveFile(string fileName)
 		{
+			stage.SaveToFile(fileName);
 		}
 		public void stageLoaded(object sender, EventArgs e)
 		{

@@ -63,7 +63,7 @@ namespace MotionStudio
 
         /// <summary>
         /// Opens the player's own files among the given ones: a dance model becomes the current
-        /// model, a stage the current stage. Other files are left alone.
+        /// model, a stage the current stage, and each opens in its editor. Other files are left alone.
         /// </summary>
         public static void LoadOMPFiles(string[] files)
         {
@@ -80,6 +80,8 @@ namespace MotionStudio
                     LanroviaApplicationUtil.ApplicationSetting.PlayerSetting.CurrentStageName = file;
                     OMP.OMPTab.PlayerSetting.CurrentStageName = file;
                 }
+                FormMain window = Lanrovia.Common.UI.LanroviaTabOwnerManager.TabOwner as FormMain;
+                if (window != null) window.OpenEditor(file);
             }
         }
     }

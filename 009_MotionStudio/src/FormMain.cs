@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.IO;
 using System.Windows.Forms;
+using CharaminStudio;
 using CTUtilCLR;
 using Lanrovia.Common.DataManager;
 using Lanrovia.Common.UI;
@@ -15,7 +17,7 @@ namespace MotionStudio
     /// The player window: a tab bar over the library tab, the player view and the editors, one
     /// shared 3D view, and the menus.
     /// </summary>
-    public class FormMain : Form, ILanroviaTabOwner
+    public class FormMain : Form, ILanroviaTabOwner, ICharaminTabOwner
     {
         private readonly MenuStrip menu = new MenuStrip();
         private readonly ToolStrip tabBar = new ToolStrip { GripStyle = ToolStripGripStyle.Hidden };
@@ -39,10 +41,42 @@ namespace MotionStudio
             Icon = Properties.Resources.icon;
 
             ToolStripMenuItem file = new ToolStripMenuItem("File");
+            file.DropDownItems.Add("Open...", null, (s, e) => openFile());
+            ToolStripItem save = file.DropDownItems.Add("Save", null, (s, e) => SaveActiveEditor(false));
+            ToolStripItem saveAs = file.DropDownItems.Add("Save As...", null, (s, e) => SaveActiveEditor(true));
+            ToolStripMenuItem export = new ToolStripMenuItem("Export");
+            file.DropDownItems.Add(export);
+            ToolStripItem close = file.DropDownItems.Add("Close Tab", null, (s, e) => CloseActiveEditor());
             file.DropDownItems.Add("Exit", null, (s, e) => Close());
+            file.DropDownOpening += (s, e) =>
+            {
+                ICharaminTab tab = ActiveEditor;
+                save.Enabled = saveAs.Enabled = tab != null && tab.IsSaveEnable;
+                close.Enabled = tab != null;
+                export.DropDownItems.Clear();
+                if (tab != null && tab.ExportMenuItems != null) export.DropDownItems.AddRange(tab.ExportMenuItems);
+                export.Enabled = export.DropDownItems.Count > 0;
+            };
+            ToolStripMenuItem edit = new ToolStripMenuItem("Edit");
+            edit.DropDownItems.AddRange(new ToolStripItem[] {
+                new ToolStripMenuItem("Undo", null, (s, e) => ActiveEditor.Undo()),
+                new ToolStripMenuItem("Redo", null, (s, e) => ActiveEditor.Redo()),
+                new ToolStripMenuItem("Cut", null, (s, e) => ActiveEditor.CutObject()),
+                new ToolStripMenuItem("Copy", null, (s, e) => ActiveEditor.CopyObject()),
+                new ToolStripMenuItem("Paste", null, (s, e) => ActiveEditor.PasteObject()),
+                new ToolStripMenuItem("Delete", null, (s, e) => ActiveEditor.DeleteObject()),
+                new ToolStripMenuItem("Select All", null, (s, e) => ActiveEditor.AllSelectObject()),
+            });
+            edit.DropDownOpening += (s, e) =>
+            {
+                ICharaminTab tab = ActiveEditor;
+                bool[] enabled = tab == null ? new bool[7] : new[] { tab.IsUndoEnable, tab.IsRedoEnable, tab.IsCopyable && tab.IsDeletable, tab.IsCopyable, tab.IsPastable, tab.IsDeletable, tab.IsSelectable };
+                for (int i = 0; i < enabled.Length; i++) edit.DropDownItems[i].Enabled = enabled[i];
+            };
             ToolStripMenuItem help = new ToolStripMenuItem("Help");
             help.DropDownItems.Add("Version...", null, (s, e) => { using (FormVersion f = new FormVersion()) f.ShowDialog(this); });
             menu.Items.Add(file);
+            menu.Items.Add(edit);
             menu.Items.Add(help);
 
             Controls.Add(tabArea);
@@ -54,6 +88,10 @@ namespace MotionStudio
             WmControl = new CtWmControl();
             WmControl.CreateGraphicsInterface();
             WmControl.Paint += (s, e) => renderActiveTab();
+            WmControl.MouseDown += (s, e) => { if (ActiveEditor != null) ActiveEditor.OnWmMouseDown(e); };
+            WmControl.MouseMove += (s, e) => { if (ActiveEditor != null) ActiveEditor.OnWmMouseMove(e); };
+            WmControl.MouseUp += (s, e) => { if (ActiveEditor != null) ActiveEditor.OnWmMouseUp(e); };
+            WmControl.MouseWheel += (s, e) => { if (ActiveEditor != null) ActiveEditor.OnWmMouseWheel(e); };
 
             LibraryTab = new SydeNo();
             PlayerTab = new OMPTab(WmControl);
@@ -109,7 +147,97 @@ namespace MotionStudio
             // Creating the view's control clears an interface made before it (CtWmControl.OnCreateControl).
             if (WmControl.GraphicsInterface == null) WmControl.CreateGraphicsInterface();
             if (activeTab == PlayerTab) PlayerTab.WmRender(WmControl.GraphicsInterface, Renderer);
+            else if (ActiveEditor != null) ActiveEditor.WmRender(WmControl.GraphicsInterface, Renderer);
         }
+
+        #region ICharaminTabOwner
+
+        public Control Control
+        {
+            get { return this; }
+        }
+
+        public CtGraphicsInterface GraphicsInterface
+        {
+            get
+            {
+                if (WmControl.GraphicsInterface == null) WmControl.CreateGraphicsInterface();
+                return WmControl.GraphicsInterface;
+            }
+        }
+
+        /// <summary>
+        /// The editor tab shown, or null.
+        /// </summary>
+        public ICharaminTab ActiveEditor
+        {
+            get { return activeTab is EditorTabContainer ? ((EditorTabContainer)activeTab).Tab : null; }
+        }
+
+        /// <summary>
+        /// Opens a dance model (.mcha) in the character editor or a stage (.mstg) in the stage
+        /// editor; other files are left alone.
+        /// </summary>
+        public ICharaminTab OpenEditor(string file)
+        {
+            string ext = Path.GetExtension(file).ToLower();
+            ICharaminTab tab;
+            if (ext == ".mcha") tab = new Torsavia.StageEditor.CsTabCharacterEditor(this, file);
+            else if (ext == ".mstg") tab = new Torsavia.StageEditor.CsTabStageEditor(this, file);
+            else return null;
+            EditorTabContainer container = new EditorTabContainer(this, tab);
+            AddTab(container);
+            ActivateTab(container);
+            return tab;
+        }
+
+        private void openFile()
+        {
+            using (OpenFileDialog dlg = new OpenFileDialog())
+            {
+                dlg.Filter = "Model, stage|*.mcha;*.mstg|*.*|*.*";
+                dlg.Multiselect = true;
+                if (dlg.ShowDialog(this) == DialogResult.OK) Util.LoadOMPFiles(dlg.FileNames);
+            }
+        }
+
+        /// <summary>
+        /// Saves the editor tab's file, asking where when it has none or when asked to.
+        /// </summary>
+        public void SaveActiveEditor(bool saveAs)
+        {
+            ICharaminTab tab = ActiveEditor;
+            if (tab == null || !tab.IsSaveEnable) return;
+            string file = saveAs ? null : tab.SaveFileName;
+            if (string.IsNullOrEmpty(file))
+            {
+                using (SaveFileDialog dlg = new SaveFileDialog())
+                {
+                    dlg.Filter = tab.SaveFileFilter;
+                    dlg.InitialDirectory = tab.SuggestedSaveFileFolder;
+                    dlg.FileName = tab.SuggestedSaveFileName;
+                    if (dlg.ShowDialog(this) != DialogResult.OK) return;
+                    file = dlg.FileName;
+                }
+            }
+            tab.SaveFile(file);
+        }
+
+        /// <summary>
+        /// Closes the editor tab unless it keeps itself open.
+        /// </summary>
+        public void CloseActiveEditor()
+        {
+            EditorTabContainer container = activeTab as EditorTabContainer;
+            if (container == null || container.Tab.TabClosing()) return;
+            ActivateTab(LibraryTab);
+            tabs.Remove(container);
+            tabArea.Controls.Remove(container.TabUserControl);
+            tabBar.Items.Remove(tabBar.Items.OfType<ToolStripButton>().First(b => b.Tag == container));
+            container.Tab.TabClosed();
+        }
+
+        #endregion
 
         #region ILanroviaTabOwner
 

@@ -1,7 +1,9 @@
 // Stand-in for the engine's renderer (OMP.OMPRenderer): not the real renderer. It sets the
-// camera on the graphics interface, counts the scenes it is asked to draw and draws nothing.
+// camera on the graphics interface, counts the scenes it is asked to draw and draws nothing; it
+// has no effects and no falling stage objects.
 using System.Drawing;
 using CTUtilCLR;
+using Lanrovia.Common.Model;
 
 namespace OMP
 {
@@ -15,11 +17,25 @@ namespace OMP
         public int SceneCount { get; private set; }
         public OmpDanceModel LastModel { get; private set; }
 
-        public void Render3DScene(CtGraphicsInterface gi, OmpDanceModel model, object stage, CtCameraController camera)
+        public OmpCharEditState CharEditState { get; set; }
+
+        public void Render3DScene(CtGraphicsInterface gi, OmpDanceModel model, AbstractStageModel stage, CtCameraController camera)
         {
             if (camera != null) gi.SetCameraMatrix(camera.GetCamera());
             LastModel = model;
             SceneCount++;
         }
+
+        public void RenderStage(CtGraphicsInterface gi, AbstractStageModel stage)
+        {
+            SceneCount++;
+        }
+
+        public void SetEffectParameter(CtCameraController camera) { }
+        public void EnableEffect() { }
+        public void DiableEffect() { }
+        public void InitDropObjectParams(AbstractStageModel stage) { }
+        public void UpdateDropObjectMesh(AbstractStageModel stage, double seconds) { }
+        public void RenderDropObject(CtGraphicsInterface gi, AbstractStageModel stage) { }
     }
 }

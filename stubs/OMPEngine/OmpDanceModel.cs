@@ -1,10 +1,18 @@
 // Stand-in for the model engine's dance model (OMP.OmpDanceModel): not the real character engine.
 // Its skeleton is the 19 bones of the player's default bone list, placed by forward kinematics
-// from the pose it is given, so bone positions follow the dance. It draws nothing.
+// from the pose it is given, so bone positions follow the dance. It draws nothing, has no physics,
+// and takes no mouse edits. It keeps the model's names, copyrights, warning texts, permissions
+// and thumbnail, writes them in a plain form of its own (not the real .mcha format, nor its
+// encrypted .header/.body pair), and reads that form back when constructed from such a file.
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
 using CTUtilCLR;
 using Lanrovia.Common;
+using Lanrovia.Common.CameraWork;
+using Lanrovia.Common.CommonFormats;
 using Lanrovia.Common.DanceMotion;
 using Lanrovia.Common.Model;
 
@@ -37,13 +45,159 @@ namespace OMP
         private Dictionary<string, CtVector3D> positions = new Dictionary<string, CtVector3D>();
         private Dictionary<string, double[]> rotations = new Dictionary<string, double[]>();
 
-        public string FileName { get; private set; }
+        private const string marker = "OMP stand-in model 1";
 
+        public string ContentFileName { get; private set; }
+        public List<ModelStringData> ModelNames = new List<ModelStringData>();
+        public List<string> CopyRights = new List<string>();
+        public List<ModelStringData> OutputWarningMessage = new List<ModelStringData>();
+        public bool IsAllowShotPhoto { get; private set; }
+        public bool IsAllowRecordMovie { get; private set; }
+        public Bitmap ThumbnailBitmap { get; set; }
+        public bool IsStoreTextureData { get; set; }
+        public List<string> WriteErrors = new List<string>();
+        public OmpModelEffectParams ModelEffectParams = new OmpModelEffectParams();
+        public AutoTraceCameraWork CurrentCameraWork { get; set; }
+
+        /// <summary>
+        /// A model file this stand-in did not write gives a model with no texts.
+        /// </summary>
         public OmpDanceModel(string modelFile, CtGraphicsInterface gi)
         {
-            FileName = modelFile;
+            ContentFileName = modelFile;
+            CleanPose();
+            if (!File.Exists(modelFile)) return;
+            using (BinaryReader br = new BinaryReader(File.OpenRead(modelFile)))
+            {
+                try
+                {
+                    if (br.ReadString() != marker) return;
+                }
+                catch (EndOfStreamException)
+                {
+                    return;
+                }
+                ModelNames = readTexts(br);
+                int count = br.ReadInt32();
+                for (int i = 0; i < count; i++) CopyRights.Add(br.ReadString());
+                OutputWarningMessage = readTexts(br);
+                setPermissions(br.ReadUInt32());
+                readThumbnail(br);
+            }
+        }
+
+        public bool IsHasOutputWarningMessage
+        {
+            get { return OutputWarningMessage.Count > 0; }
+        }
+
+        public string GetOutputWarningMessage(MchaLanguageID languageID)
+        {
+            return ModelStringData.GetText(languageID, OutputWarningMessage);
+        }
+
+        /// <summary>
+        /// Writes the model; permissionFlags: 1 allows photos, 2 allows movies.
+        /// </summary>
+        public void WriteModelToMchaFile(BinaryWriter bw, uint permissionFlags)
+        {
+            writeHeader(bw, permissionFlags);
+            writeThumbnail(bw);
+        }
+
+        /// <summary>
+        /// Writes the model as a header (its texts and permissions) and a body (its data).
+        /// </summary>
+        public void WriteModelTodMchaFiles(BinaryWriter header, BinaryWriter body, uint permissionFlags)
+        {
+            writeHeader(header, permissionFlags);
+            writeThumbnail(body);
+        }
+
+        private void writeHeader(BinaryWriter bw, uint permissionFlags)
+        {
+            WriteErrors = new List<string>();
+            if (ModelNames.Count == 0) WriteErrors.Add("The model has no name.");
+            bw.Write(marker);
+            writeTexts(bw, ModelNames);
+            bw.Write(CopyRights.Count);
+            foreach (string c in CopyRights) bw.Write(c);
+            writeTexts(bw, OutputWarningMessage);
+            bw.Write(permissionFlags);
+            setPermissions(permissionFlags);
+        }
+
+        private void setPermissions(uint flags)
+        {
+            IsAllowShotPhoto = (flags & 1u) != 0;
+            IsAllowRecordMovie = (flags & 2u) != 0;
+        }
+
+        private static void writeTexts(BinaryWriter bw, List<ModelStringData> texts)
+        {
+            bw.Write(texts.Count);
+            foreach (ModelStringData t in texts)
+            {
+                bw.Write((int)t.LanguageID);
+                bw.Write(t.Text ?? "");
+            }
+        }
+
+        private static List<ModelStringData> readTexts(BinaryReader br)
+        {
+            List<ModelStringData> texts = new List<ModelStringData>();
+            int count = br.ReadInt32();
+            for (int i = 0; i < count; i++) texts.Add(new ModelStringData((MchaLanguageID)br.ReadInt32(), br.ReadString()));
+            return texts;
+        }
+
+        private void writeThumbnail(BinaryWriter bw)
+        {
+            byte[] png = new byte[0];
+            if (ThumbnailBitmap != null)
+            {
+                using (MemoryStream ms = new MemoryStream())
+                {
+                    ThumbnailBitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                    png = ms.ToArray();
+                }
+            }
+            bw.Write(png.Length);
+            bw.Write(png);
+        }
+
+        private void readThumbnail(BinaryReader br)
+        {
+            int length = br.ReadInt32();
+            if (length > 0) ThumbnailBitmap = new Bitmap(new MemoryStream(br.ReadBytes(length)));
+        }
+
+        public void LoadResource(CtGraphicsInterface gi)
+        {
+        }
+
+        public void CleanPose()
+        {
             SetPose(new DancePose(BoneNames.Values));
         }
+
+        /// <summary>
+        /// There is no physics engine here.
+        /// </summary>
+        public void BuildPhysicsWorld()
+        {
+        }
+
+        public void ApplyCameraBarriers(CtCameraController camera)
+        {
+        }
+
+        /// <summary>
+        /// The stand-in has no edit handles: it takes no mouse event.
+        /// </summary>
+        public bool OnMouseDown(MouseEventArgs e, CtCameraController camera, Size clientSize, OmpCharEditState state) { return false; }
+        public bool OnMouseMove(MouseEventArgs e, CtCameraController camera, Size clientSize, OmpCharEditState state) { return false; }
+        public bool OnMouseUp(MouseEventArgs e, CtCameraController camera, Size clientSize, OmpCharEditState state) { return false; }
 
         public void SetPose(DancePose pose)
         {
@@ -102,5 +256,17 @@ namespace OMP
                 (float)(m[3] * v.X + m[4] * v.Y + m[5] * v.Z),
                 (float)(m[6] * v.X + m[7] * v.Y + m[8] * v.Z));
         }
+    }
+
+    public class OmpModelEffectParams
+    {
+        public bool IsEnablePhysics;
+    }
+
+    /// <summary>
+    /// What the character editor is editing; the stand-in model has nothing to edit by hand.
+    /// </summary>
+    public class OmpCharEditState
+    {
     }
 }

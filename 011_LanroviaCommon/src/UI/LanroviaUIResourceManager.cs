@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Lanrovia.Common.CommonFormats;
 using Lanrovia.SongLoader;
 
 namespace Lanrovia.Common.UI
@@ -28,6 +29,11 @@ namespace Lanrovia.Common.UI
         /// The setting's language name ("Japanese", or another for English); the player sets it at start.
         /// </summary>
         public static string CurrentLanguage = "Japanese";
+
+        public static MchaLanguageID CurrentLanguageID
+        {
+            get { return CurrentLanguage == "Japanese" ? MchaLanguageID.Japanese : MchaLanguageID.English; }
+        }
 
         public static string GetText(string japanese)
         {
