@@ -1,6 +1,6 @@
 // Stand-in for the engine's renderer (OMP.OMPRenderer): not the real renderer. It sets the
-// camera on the graphics interface, counts the scenes it is asked to draw and draws nothing; it
-// has no effects and no falling stage objects.
+// camera on the graphics interface and draws nothing; it has no effects and no falling stage
+// objects.
 using System.Drawing;
 using CTUtilCLR;
 using Lanrovia.Common.Model;
@@ -11,25 +11,14 @@ namespace OMP
     {
         public Size ClientSize { get; set; }
 
-        /// <summary>
-        /// How many scenes were rendered, and the model of the last.
-        /// </summary>
-        public int SceneCount { get; private set; }
-        public OmpDanceModel LastModel { get; private set; }
-
         public OmpCharEditState CharEditState { get; set; }
 
         public void Render3DScene(CtGraphicsInterface gi, OmpDanceModel model, AbstractStageModel stage, CtCameraController camera)
         {
             if (camera != null) gi.SetCameraMatrix(camera.GetCamera());
-            LastModel = model;
-            SceneCount++;
         }
 
-        public void RenderStage(CtGraphicsInterface gi, AbstractStageModel stage)
-        {
-            SceneCount++;
-        }
+        public void RenderStage(CtGraphicsInterface gi, AbstractStageModel stage) { }
 
         public void SetEffectParameter(CtCameraController camera) { }
         public void EnableEffect() { }

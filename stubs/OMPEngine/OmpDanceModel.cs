@@ -82,7 +82,7 @@ namespace OMP
                 for (int i = 0; i < count; i++) CopyRights.Add(br.ReadString());
                 OutputWarningMessage = readTexts(br);
                 setPermissions(br.ReadUInt32());
-                readThumbnail(br);
+                ThumbnailBitmap = ReadBitmap(br);
             }
         }
 
@@ -102,7 +102,7 @@ namespace OMP
         public void WriteModelToMchaFile(BinaryWriter bw, uint permissionFlags)
         {
             writeHeader(bw, permissionFlags);
-            writeThumbnail(bw);
+            WriteBitmap(bw, ThumbnailBitmap);
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace OMP
         public void WriteModelTodMchaFiles(BinaryWriter header, BinaryWriter body, uint permissionFlags)
         {
             writeHeader(header, permissionFlags);
-            writeThumbnail(body);
+            WriteBitmap(body, ThumbnailBitmap);
         }
 
         private void writeHeader(BinaryWriter bw, uint permissionFlags)
@@ -151,14 +151,17 @@ namespace OMP
             return texts;
         }
 
-        private void writeThumbnail(BinaryWriter bw)
+        /// <summary>
+        /// A picture as its PNG bytes after their length (0 for none); the stage stand-in uses it too.
+        /// </summary>
+        internal static void WriteBitmap(BinaryWriter bw, Bitmap bitmap)
         {
             byte[] png = new byte[0];
-            if (ThumbnailBitmap != null)
+            if (bitmap != null)
             {
                 using (MemoryStream ms = new MemoryStream())
                 {
-                    ThumbnailBitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                    bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
                     png = ms.ToArray();
                 }
             }
@@ -166,10 +169,10 @@ namespace OMP
             bw.Write(png);
         }
 
-        private void readThumbnail(BinaryReader br)
+        internal static Bitmap ReadBitmap(BinaryReader br)
         {
             int length = br.ReadInt32();
-            if (length > 0) ThumbnailBitmap = new Bitmap(new MemoryStream(br.ReadBytes(length)));
+            return length > 0 ? new Bitmap(new MemoryStream(br.ReadBytes(length))) : null;
         }
 
         public void LoadResource(CtGraphicsInterface gi)

@@ -44,8 +44,8 @@ namespace OMP
                     bg.TranslateScale = br.ReadSingle();
                     StageBackGroundList.Add(bg);
                 }
-                int length = br.ReadInt32();
-                if (length > 0 && isLoadThumbnail) ThumbnailBitmap = new Bitmap(new MemoryStream(br.ReadBytes(length)));
+                Bitmap thumbnail = OmpDanceModel.ReadBitmap(br);
+                if (isLoadThumbnail) ThumbnailBitmap = thumbnail;
             }
         }
 
@@ -70,17 +70,7 @@ namespace OMP
                     bw.Write(bg.VerticalRange);
                     bw.Write(bg.TranslateScale);
                 }
-                byte[] png = new byte[0];
-                if (ThumbnailBitmap != null)
-                {
-                    using (MemoryStream ms = new MemoryStream())
-                    {
-                        ThumbnailBitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
-                        png = ms.ToArray();
-                    }
-                }
-                bw.Write(png.Length);
-                bw.Write(png);
+                OmpDanceModel.WriteBitmap(bw, ThumbnailBitmap);
             }
         }
     }

@@ -162,14 +162,6 @@ namespace Lanrovia.Common.DataManager
             return task;
         }
 
-        /// <summary>
-        /// Whether any task is waiting or being analysed.
-        /// </summary>
-        public bool IsLoading
-        {
-            get { lock (loadTasks) return loadThread != null; }
-        }
-
         private void raise(EventHandler<SongLoadedEventArgs> handler, SongLoadTask task)
         {
             if (handler != null) handler(this, new SongLoadedEventArgs(task));
