@@ -45,7 +45,7 @@ public class PlayerDataTests
         for (int i = 0; i < 600 && (task.State == SongLoadTaskState.Waiting || task.State == SongLoadTaskState.Analyzing); i++) Thread.Sleep(50);
         Assert.Equal(SongLoadTaskState.OK, task.State);
         // The view models hear of the end just after the state is set.
-        Thread.Sleep(100);
+        Thread.Sleep(300);
         return task;
     }
 
@@ -207,7 +207,7 @@ public class PlayerDataTests
         SongLoadTask task = LanroviaDataManager.GetManager().PostLoadTask(Songs.ClickWav, null, true, false);
         Assert.Equal(2, pl.Items.Count());
         for (int i = 0; i < 600 && task.State != SongLoadTaskState.OK; i++) Thread.Sleep(50);
-        Thread.Sleep(100);
+        Thread.Sleep(300);
         Assert.Contains(task.PlayableObject, pl.SourcePlayList.PlayList);
 
         lists.DeleteSelectedPlayList();

@@ -72,6 +72,8 @@ public static class Program
                 frames++;
             }
             anz.EndAnalyze();
+            var tracker = new CalnoraBeatTracker(anz);
+            Console.WriteLine("beat tracker: half-speed check by threshold {0}, by perceptron {1}", tracker.IsUseEasyHalfSpeedTrack, tracker.IsUsePerceptronHalfSpeedTrack);
             int peak = 1;
             for (int k = 1; k < total.Length; k++) if (total[k] > total[peak]) peak = k;
             double seconds = (double)pcm.Length / 2 / rate;
