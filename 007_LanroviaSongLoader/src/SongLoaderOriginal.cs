@@ -257,7 +257,6 @@ namespace Lanrovia.SongLoader
             foreach (BeatData bd in best.Beats)
             {
                 BeatInfo bi = new BeatInfo(bd.BeatIndex + 1, (float)frameTime(bd.Frame));
-                bi.BeatNumber = info.Beats.Count;
                 bi.PeekPowerDifference = double.IsNaN(bd.PeekPowerDifference) ? 0 : bd.PeekPowerDifference;
                 bi.SpectrumsPattern = bd.SpectrumsPattern;
                 for (int b = 0; b < bi.subSumPeeks.Length; b++)

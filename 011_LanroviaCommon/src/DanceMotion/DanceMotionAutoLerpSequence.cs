@@ -11,19 +11,23 @@ namespace Lanrovia.Common.DanceMotion
     {
         private const double blendBeats = 0.5;
         private IDanceMotion[] motions;
-        private CtVector3D[] startOffsets;
+        /// <summary>
+        /// What moves each motion's root from its own start to where the motions before it left the dancer.
+        /// </summary>
+        private CtVector3D[] rootShifts;
         private int beatCount;
 
         public DanceMotionAutoLerpSequence(IDanceMotion[] motions)
         {
             this.motions = motions;
-            startOffsets = new CtVector3D[motions.Length];
+            rootShifts = new CtVector3D[motions.Length];
             CtVector3D offset = CtVector3D.Zero;
             for (int i = 0; i < motions.Length; i++)
             {
-                startOffsets[i] = offset;
+                CtVector3D startRoot = motions[i].GetPose(0).RootPosition;
+                rootShifts[i] = offset - startRoot;
                 beatCount += motions[i].BeatCount;
-                offset = offset + motions[i].GetPose(motions[i].BeatCount).RootPosition - motions[i].GetPose(0).RootPosition;
+                offset = offset + motions[i].GetPose(motions[i].BeatCount).RootPosition - startRoot;
             }
         }
 
@@ -50,8 +54,9 @@ namespace Lanrovia.Common.DanceMotion
         private DancePose poseOf(int index, double beat)
         {
             DancePose pose = motions[index].GetPose(beat);
+            // A copy: the motion may hand out its own key pose, which must stay as it is.
             DancePose ret = DancePose.Lerp(pose, pose, 0);
-            ret.RootPosition = pose.RootPosition - motions[index].GetPose(0).RootPosition + startOffsets[index];
+            ret.RootPosition = pose.RootPosition + rootShifts[index];
             return ret;
         }
 

@@ -84,10 +84,8 @@ namespace Lanrovia.Common.DataManager
         {
             lock (playableObjects)
             {
-                // A stable sort, so equal keys keep their order.
-                List<LanroviaPlayableObject> sorted = playableObjects.Select((p, i) => new KeyValuePair<int, LanroviaPlayableObject>(i, p))
-                    .OrderBy(kv => kv.Value, Comparer<LanroviaPlayableObject>.Create(comparison)).ThenBy(kv => kv.Key)
-                    .Select(kv => kv.Value).ToList();
+                // OrderBy is a stable sort, so equal keys keep their order.
+                List<LanroviaPlayableObject> sorted = playableObjects.OrderBy(p => p, Comparer<LanroviaPlayableObject>.Create(comparison)).ToList();
                 playableObjects.Clear();
                 playableObjects.AddRange(sorted);
             }
