@@ -421,6 +421,14 @@ namespace CTUtilCLR
         }
 
         /// <summary>
+        /// 外積 a × b
+        /// </summary>
+        internal static CtVector3D Cross(CtVector3D a, CtVector3D b)
+        {
+            return new CtVector3D(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+        }
+
+        /// <summary>
         /// ベクトルを色へ変換します
         /// </summary>
         /// <returns>変換された色</returns>

@@ -129,7 +129,7 @@ namespace CTUtilCLR {
 			f.MaterialIndex = 0;
 			CtVector3D e1 = BufferedVertices[v1].Position - BufferedVertices[v0].Position;
 			CtVector3D e2 = BufferedVertices[v2].Position - BufferedVertices[v0].Position;
-			f.FaceNormal = CtVector3D.Normalize( new CtVector3D( e1.Y * e2.Z - e1.Z * e2.Y, e1.Z * e2.X - e1.X * e2.Z, e1.X * e2.Y - e1.Y * e2.X ) );
+			f.FaceNormal = CtVector3D.Normalize( CtVector3D.Cross( e1, e2 ) );
 			BufferedFaces.Add( f );
 		}
 

@@ -49,11 +49,11 @@ namespace CTUtilCLR {
 			using( CtMatrix4x4 m = CtMatrix4x4.Rotate( up, yaw ) ) {
 				eye = CtMatrix4x4.Mulv3xM4( eye, m );
 			}
-			CtVector3D right = CtVector3D.Normalize( cross( up, -eye ) );
+			CtVector3D right = CtVector3D.Normalize( CtVector3D.Cross( up, -eye ) );
 			using( CtMatrix4x4 m = CtMatrix4x4.Rotate( right, pitch ) ) {
 				CtVector3D pitched = CtMatrix4x4.Mulv3xM4( eye, m );
 				// 真上・真下を越える回転はしない (右方向が反転したら越えている)
-				CtVector3D newRight = cross( up, -pitched );
+				CtVector3D newRight = CtVector3D.Cross( up, -pitched );
 				if( newRight.X * right.X + newRight.Y * right.Y + newRight.Z * right.Z > 0.01f * eye.Length ) {
 					eye = pitched;
 				}
@@ -68,8 +68,8 @@ namespace CTUtilCLR {
 			CtVector3D forward = CameraTarget - CameraPosition;
 			float dist = forward.Length;
 			forward.Normalize();
-			CtVector3D right = CtVector3D.Normalize( cross( CameraUp, forward ) );
-			CtVector3D up = cross( forward, right );
+			CtVector3D right = CtVector3D.Normalize( CtVector3D.Cross( CameraUp, forward ) );
+			CtVector3D up = CtVector3D.Cross( forward, right );
 			float scale = 2.0f * dist * (float)Math.Tan( FieldOfView / 2.0 ) / size.Height;
 			CtVector3D move = right * ( -( currentPos.X - lastPos.X ) * scale ) + up * ( ( currentPos.Y - lastPos.Y ) * scale );
 			CameraPosition = CameraPosition + move;
@@ -83,10 +83,6 @@ namespace CTUtilCLR {
 			CtCamera cam = new CtCamera( CameraPosition, CameraTarget, CameraUp, FieldOfView, Aspect, cameraCtrl->nearClip, cameraCtrl->farClip );
 			cam.CameraType = CameraType;
 			return cam;
-		}
-
-		static CtVector3D cross( CtVector3D a, CtVector3D b ) {
-			return new CtVector3D( a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X );
 		}
 
 		unsafe void delete() {

@@ -144,10 +144,8 @@ namespace MotionStudio
 
         private void renderActiveTab()
         {
-            // Creating the view's control clears an interface made before it (CtWmControl.OnCreateControl).
-            if (WmControl.GraphicsInterface == null) WmControl.CreateGraphicsInterface();
-            if (activeTab == PlayerTab) PlayerTab.WmRender(WmControl.GraphicsInterface, Renderer);
-            else if (ActiveEditor != null) ActiveEditor.WmRender(WmControl.GraphicsInterface, Renderer);
+            if (activeTab == PlayerTab) PlayerTab.WmRender(GraphicsInterface, Renderer);
+            else if (ActiveEditor != null) ActiveEditor.WmRender(GraphicsInterface, Renderer);
         }
 
         #region ICharaminTabOwner
@@ -157,6 +155,10 @@ namespace MotionStudio
             get { return this; }
         }
 
+        /// <summary>
+        /// The shared view's interface, made again when creating the view's control has cleared it
+        /// (CtWmControl.OnCreateControl).
+        /// </summary>
         public CtGraphicsInterface GraphicsInterface
         {
             get
