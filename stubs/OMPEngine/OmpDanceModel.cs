@@ -66,17 +66,9 @@ namespace OMP
         {
             ContentFileName = modelFile;
             CleanPose();
-            if (!File.Exists(modelFile)) return;
-            using (BinaryReader br = new BinaryReader(File.OpenRead(modelFile)))
+            using (BinaryReader br = OpenOwnFile(modelFile, marker))
             {
-                try
-                {
-                    if (br.ReadString() != marker) return;
-                }
-                catch (EndOfStreamException)
-                {
-                    return;
-                }
+                if (br == null) return;
                 ModelNames = readTexts(br);
                 int count = br.ReadInt32();
                 for (int i = 0; i < count; i++) CopyRights.Add(br.ReadString());
@@ -149,6 +141,25 @@ namespace OMP
             int count = br.ReadInt32();
             for (int i = 0; i < count; i++) texts.Add(new ModelStringData((MchaLanguageID)br.ReadInt32(), br.ReadString()));
             return texts;
+        }
+
+        /// <summary>
+        /// A reader past the marker of a file this stand-in wrote, or null for any other file or
+        /// none; the stage stand-in uses it too.
+        /// </summary>
+        internal static BinaryReader OpenOwnFile(string file, string fileMarker)
+        {
+            if (!File.Exists(file)) return null;
+            BinaryReader br = new BinaryReader(File.OpenRead(file));
+            try
+            {
+                if (br.ReadString() == fileMarker) return br;
+            }
+            catch (EndOfStreamException)
+            {
+            }
+            br.Close();
+            return null;
         }
 
         /// <summary>

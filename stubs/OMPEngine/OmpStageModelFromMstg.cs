@@ -19,17 +19,9 @@ namespace OMP
         public OmpStageModelFromMstg(string stageFile, bool isLoadThumbnail)
         {
             ContentName = Path.GetFileNameWithoutExtension(stageFile);
-            if (!File.Exists(stageFile)) return;
-            using (BinaryReader br = new BinaryReader(File.OpenRead(stageFile)))
+            using (BinaryReader br = OmpDanceModel.OpenOwnFile(stageFile, marker))
             {
-                try
-                {
-                    if (br.ReadString() != marker) return;
-                }
-                catch (EndOfStreamException)
-                {
-                    return;
-                }
+                if (br == null) return;
                 ContentName = br.ReadString();
                 BackGroundColor = Color.FromArgb(br.ReadInt32());
                 IsUseDropObject = br.ReadBoolean();
