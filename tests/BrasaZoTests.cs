@@ -25,7 +25,7 @@ public class BrasaZoTests
 
     static IDanceMotion[] motions()
     {
-        return new MotionPack("default", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "motions")).Motions.ToArray();
+        return new MotionPack("default", Songs.MotionFolder).Motions.ToArray();
     }
 
     [Fact]

@@ -17,7 +17,7 @@ public class DanceTests
 {
     static List<IDanceMotion> shippedMotions()
     {
-        var pack = new MotionPack("default", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "motions"));
+        var pack = new MotionPack("default", Songs.MotionFolder);
         Assert.True(pack.Motions.Count >= 6);
         return pack.Motions.Cast<IDanceMotion>().ToList();
     }

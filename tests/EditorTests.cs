@@ -17,16 +17,6 @@ using Xunit;
 [Collection("decoders")]
 public class EditorTests
 {
-    static void pumpUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 400 && !done(); i++)
-        {
-            Application.DoEvents();
-            Thread.Sleep(25);
-        }
-        Assert.True(done());
-    }
-
     static T find<T>(Control root, string name) where T : Control
     {
         return (T)root.Controls.Find(name, true).Single();
@@ -36,7 +26,7 @@ public class EditorTests
     {
         LanroviaApplicationUtil.ReLoadApplicationSetting();
         var m = LanroviaDataManager.GetManager();
-        if (m.MotionPacks.Count == 0) m.MotionPacks.Add(new MotionPack("default", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "motions")));
+        if (m.MotionPacks.Count == 0) m.MotionPacks.Add(new MotionPack("default", Songs.MotionFolder));
         var form = new FormMain();
         LanroviaTabOwnerManager.TabOwner = form;
         form.Show();
@@ -57,7 +47,7 @@ public class EditorTests
             var tab = (CsTabCharacterEditor)form.ActiveEditor;
             Assert.Equal(file, OMPTab.PlayerSetting.CurrentModelFileName);
             var ctrl = (CsCharacterEditControl)tab.TabUserControls[0];
-            pumpUntil(() => ctrl.DanceModel != null);
+            Songs.PumpUntil(() => ctrl.DanceModel != null, 400);
 
             find<TextBox>(ctrl, "tbNameJp").Text = "舞";
             find<TextBox>(ctrl, "tbNameEn").Text = "Mai";
@@ -85,7 +75,7 @@ public class EditorTests
             Assert.Same(walk, ctrl.CurrentDanceMotion);
             ctrl.IsPlayMotion = true;
             var rest = ctrl.DanceModel.GetBonePosition("Hips");
-            pumpUntil(() => ctrl.DanceModel.GetBonePosition("Hips").Z < rest.Z - 0.5f);
+            Songs.PumpUntil(() => ctrl.DanceModel.GetBonePosition("Hips").Z < rest.Z - 0.5f, 400);
 
             form.CloseActiveEditor();
             Assert.Null(form.ActiveEditor);
@@ -110,7 +100,7 @@ public class EditorTests
             ICharaminTab tab = form.OpenEditor(file);
             var ctrl = (CsStageEditControl)tab.TabUserControls[0];
             var backgrounds = find<ListBox>(ctrl, "lbBg");
-            pumpUntil(() => backgrounds.Items.Count == 1);
+            Songs.PumpUntil(() => backgrounds.Items.Count == 1, 400);
             Assert.Equal("Hall", find<TextBox>(ctrl, "tbStageName").Text);
             backgrounds.SelectedIndex = 0;
             var h = (Torsavia.UI.CmFloatController)ctrl.Controls.Find("cfBgHRange", true).Single();

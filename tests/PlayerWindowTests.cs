@@ -18,23 +18,13 @@ public class PlayerWindowTests
         LanroviaApplicationUtil.ApplicationSetting.PlayerSetting.CharaminDataFolder = Path.Combine(Songs.Folder, "player-" + Guid.NewGuid().ToString("N"));
         LanroviaDataManager m = LanroviaDataManager.GetManager();
         foreach (var mpo in m.PlayableObjectList) m.RemovePlayableObject(mpo);
-        if (m.MotionPacks.Count == 0) m.MotionPacks.Add(new MotionPack("default", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "motions")));
+        if (m.MotionPacks.Count == 0) m.MotionPacks.Add(new MotionPack("default", Songs.MotionFolder));
         LanroviaApplicationUtil.LoadLibrary();
         Songs.Decoder();
         var form = new FormMain();
         LanroviaTabOwnerManager.TabOwner = form;
         form.Show();
         return form;
-    }
-
-    static void pumpUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 1200 && !done(); i++)
-        {
-            Application.DoEvents();
-            Thread.Sleep(25);
-        }
-        Assert.True(done());
     }
 
     static MusicListView libraryList(FormMain form)
@@ -64,7 +54,7 @@ public class PlayerWindowTests
         owner.LoadSongs(new[] { Songs.ClickWav, notes }, null, true);
 
         // The song plays once loaded; the file no decoder takes is not queued.
-        pumpUntil(() => owner.IsPlaying);
+        Songs.PumpUntil(() => owner.IsPlaying, 1200);
         MusicListView list = libraryList(form);
         Assert.Equal(MusicItemStatus.OK, list.Items.Single().Status);
         Assert.Equal("click", list.Items.Single().GetText(MusicItemColumns.Title));
@@ -74,7 +64,7 @@ public class PlayerWindowTests
         // The dancer is posed from the dance as the song's clock runs.
         var model = form.PlayerTab.DanceModel;
         var first = model.GetBonePosition("LeftWrist");
-        pumpUntil(() => model.GetBonePosition("LeftWrist").ToString() != first.ToString());
+        Songs.PumpUntil(() => model.GetBonePosition("LeftWrist").ToString() != first.ToString(), 1200);
         Assert.Equal(4 * owner.CurrentPlayingObject.SongInformation.Battutas.Count, form.PlayerTab.Dance.BeatCount);
 
         int history = LanroviaDataManager.GetManager().PlayHistoryCount;

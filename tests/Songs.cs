@@ -32,6 +32,24 @@ public static class Songs
         }
     }
 
+    /// <summary>
+    /// The motions the build ships beside the tests.
+    /// </summary>
+    public static readonly string MotionFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "motions");
+
+    /// <summary>
+    /// Pumps the UI thread's messages until done, at most tries times 25 ms.
+    /// </summary>
+    public static void PumpUntil(Func<bool> done, int tries)
+    {
+        for (int i = 0; i < tries && !done(); i++)
+        {
+            System.Windows.Forms.Application.DoEvents();
+            System.Threading.Thread.Sleep(25);
+        }
+        Xunit.Assert.True(done());
+    }
+
     public static void Run(string file, string args)
     {
         var psi = new ProcessStartInfo(file, args) { UseShellExecute = false };
