@@ -77,4 +77,67 @@ public class PluginInstallerTests
             listener.Close();
         }
     }
+
+    [Fact]
+    public void InstallingTwoPluginsFromTheListDownloadsEachOnceAndInstallsBoth()
+    {
+        var files = new Dictionary<string, byte[]>();
+        var list = new StringBuilder();
+        foreach (string name in new[] { "First", "Second" })
+        {
+            string source = tempDir(name);
+            File.WriteAllText(Path.Combine(source, name + ".txt"), name + " plugin " + Guid.NewGuid());
+            var package = new MemoryStream();
+            using (var bw = new BinaryWriter(package)) PluginManager.CreatePluginPackage(source, bw);
+            files["/" + name + ".plgpkg"] = package.ToArray();
+            list.AppendFormat("{0}\tOMP\tTest\thttp://127.0.0.1:8932/{0}.plgpkg\ttrue\n", name);
+        }
+        Type settings = typeof(PluginInformation).Assembly.GetType("OmpPluginInstaller.Properties.Settings");
+        files[new Uri((string)settings.GetProperty("PluginInfoURL").GetValue(settings.GetProperty("Default").GetValue(null))).AbsolutePath] = Encoding.UTF8.GetBytes(list.ToString());
+
+        var hits = new Dictionary<string, int>();
+        var listener = new HttpListener();
+        listener.Prefixes.Add("http://127.0.0.1:8932/");
+        listener.Start();
+        new Thread(() =>
+        {
+            try
+            {
+                while (true)
+                {
+                    var ctx = listener.GetContext();
+                    string path = ctx.Request.Url.AbsolutePath;
+                    lock (hits) hits[path] = (hits.ContainsKey(path) ? hits[path] : 0) + 1;
+                    ctx.Response.OutputStream.Write(files[path], 0, files[path].Length);
+                    ctx.Response.Close();
+                }
+            }
+            catch (Exception) { }
+        }) { IsBackground = true }.Start();
+        try
+        {
+            MotionStudio.LanroviaApplicationUtil.LoadApplicationSetting();
+            var plugins = new List<PluginInformation>();
+            PluginInformation.LoadPluginInfo(ref plugins, null);
+            FormInstallPlugin.IsCheckReboot = false;
+            var form = new FormInstallPlugin(plugins);
+            form.Show();
+            Songs.PumpUntil(() => form.IsDisposed, 400);
+            lock (hits)
+            {
+                Assert.Equal(1, hits["/First.plgpkg"]);
+                Assert.Equal(1, hits["/Second.plgpkg"]);
+            }
+            foreach (string name in new[] { "First", "Second" })
+            {
+                Assert.StartsWith(name + " plugin ", File.ReadAllText(Path.Combine(MotionStudio.LanroviaApplicationUtil.PluginFolder, name + ".txt")));
+            }
+        }
+        finally
+        {
+            listener.Close();
+            // Under the test host the plugins folder is the SDK's: take the test's files out again.
+            foreach (string name in new[] { "First", "Second" }) File.Delete(Path.Combine(MotionStudio.LanroviaApplicationUtil.PluginFolder, name + ".txt"));
+        }
+    }
 }

@@ -129,8 +129,9 @@ namespace OmpPluginInstaller
                 File.Delete(currentDownloadFileName);
             }
             downloadClient = null;
-            doneInstall(currentInstallPlugin);
+            PluginInformation done = currentInstallPlugin;
             currentInstallPlugin = null;
+            doneInstall(done);
         }
 
         void wc_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
