@@ -86,9 +86,9 @@ public class CTUtilCLRTests
         Near(10.0f, (cc.CameraPosition - cc.CameraTarget).Length);
         Near(0.0f, cc.CameraPosition.Z);
 
-        // Pitching past the pole is refused.
+        // Pitching past the pole (0.6 of the view: more than a quarter turn, less than a half) is refused.
         CtVector3D before = cc.CameraPosition;
-        cc.Rotate(new Point(0, 200), new Point(0, 0), size);
+        cc.Rotate(new Point(0, 60), new Point(0, 0), size);
         Near(before, cc.CameraPosition);
 
         CtVector3D eyeToTarget = cc.CameraTarget - cc.CameraPosition;
