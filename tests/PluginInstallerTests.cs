@@ -7,6 +7,7 @@ using System.Threading;
 using OmpPluginInstaller;
 using Xunit;
 
+[Collection("decoders")]
 public class PluginInstallerTests
 {
     static string tempDir(string name)
@@ -114,13 +115,17 @@ public class PluginInstallerTests
             }
             catch (Exception) { }
         }) { IsBackground = true }.Start();
+        FormInstallPlugin form = null;
         try
         {
             MotionStudio.LanroviaApplicationUtil.LoadApplicationSetting();
             var plugins = new List<PluginInformation>();
             PluginInformation.LoadPluginInfo(ref plugins, null);
             FormInstallPlugin.IsCheckReboot = false;
-            var form = new FormInstallPlugin(plugins);
+            form = new FormInstallPlugin(plugins);
+            // Mono posts the WinForms context's callbacks to the thread that first made one, which
+            // here may be another test's: the downloads report on the pool and the form invokes.
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
             form.Show();
             Songs.PumpUntil(() => form.IsDisposed, 400);
             lock (hits)
@@ -136,6 +141,7 @@ public class PluginInstallerTests
         finally
         {
             listener.Close();
+            form.Dispose();
             // Under the test host the plugins folder is the SDK's: take the test's files out again.
             foreach (string name in new[] { "First", "Second" }) File.Delete(Path.Combine(MotionStudio.LanroviaApplicationUtil.PluginFolder, name + ".txt"));
         }
