@@ -30,13 +30,30 @@ public class PlayerDataTests
         LanroviaApplicationUtil.ReLoadApplicationSetting();
         string data = Path.Combine(Songs.Folder, "data-" + Guid.NewGuid().ToString("N"));
         LanroviaApplicationUtil.ApplicationSetting.PlayerSetting.CharaminDataFolder = data;
-        LanroviaDataManager m = LanroviaDataManager.GetManager();
-        foreach (var mpo in m.PlayableObjectList) m.RemovePlayableObject(mpo);
-        foreach (var pl in m.PlayLists.ToList()) m.RemovePlayList(pl);
-        LanroviaApplicationUtil.DataResourcePaths.Clear();
-        LanroviaApplicationUtil.LoadLibrary();
+        LanroviaApplicationUtil.SaveApplicationSetting();
+        restart();
         Songs.Decoder();
         return data;
+    }
+
+    /// <summary>
+    /// What the player keeps at exit (Program.Main), then a new start: the saved settings, and a
+    /// new library restored from the saved resource list.
+    /// </summary>
+    static void exitAndRestart()
+    {
+        LanroviaApplicationUtil.SavePlayLists();
+        LanroviaApplicationUtil.SaveApplicationSetting();
+        LanroviaApplicationUtil.SaveDataPaths();
+        restart();
+    }
+
+    static void restart()
+    {
+        LanroviaApplicationUtil.ReLoadApplicationSetting();
+        typeof(LanroviaDataManager).GetField("manager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new LanroviaDataManager());
+        LanroviaApplicationUtil.DataResourcePaths.Clear();
+        LanroviaApplicationUtil.LoadLibrary();
     }
 
     static SongLoadTask loadAndWait(string file, LanroviaPlayList playList = null)
@@ -133,11 +150,8 @@ public class PlayerDataTests
         Assert.True(File.Exists(LanroviaApplicationUtil.DataResourceFileName));
 
         // A restart: an empty library restored from the saved list.
-        var m = LanroviaDataManager.GetManager();
-        m.RemovePlayableObject(m.PlayableObjectList.Single());
-        LanroviaApplicationUtil.DataResourcePaths.Clear();
-        LanroviaApplicationUtil.LoadLibrary();
-        LanroviaPlayableObject back = m.PlayableObjectList.Single();
+        restart();
+        LanroviaPlayableObject back = LanroviaDataManager.GetManager().PlayableObjectList.Single();
         Assert.Equal("click", back.SongInformation.SongName);
         Assert.Equal(mmax, back.SongInformation.SavedFileName);
         Assert.Equal(task.PlayableObject.SongInformation.Beats.Count, back.SongInformation.Beats.Count);
@@ -168,9 +182,55 @@ public class PlayerDataTests
         main.WholeMusicList.OrderBy = MusicItemColumns.Title;
         Assert.Equal(new[] { "Clicks", "Zebra" }, main.WholeMusicList.Items.Select(i => i.GetText(MusicItemColumns.Title)));
 
+        // A deleted song leaves the lists at once, its files go, and the next start does not list it.
+        main.PlayListsList.CreateNewPlayList();
+        main.PlayListsList.SelectedPlayList.AddMusicItem(wav);
+        int changes = 0;
+        main.WholeMusicList.ItemsChanged += (s, e) => changes++;
+        main.PlayListsList.SelectedPlayList.ItemsChanged += (s, e) => changes++;
         main.WholeMusicList.DeleteMusicItems(new[] { wav });
+        Assert.Equal(2, changes);
         Assert.Equal(new[] { "Clicks" }, main.WholeMusicList.Items.Select(i => i.GetText(MusicItemColumns.Title)));
+        Assert.Empty(main.PlayListsList.SelectedPlayList.Items);
+        Assert.False(File.Exists(mpo.SavedFileName) || File.Exists(mpo.SongInformation.SavedFileName));
         main.Dispose();
+        exitAndRestart();
+        Assert.Equal(new[] { "Clicks" }, LanroviaDataManager.GetManager().PlayableObjectList.Select(p => p.SongInformation.SongName));
+    }
+
+    [Fact]
+    public void PlaylistsTheirSongsAndTheSelectionComeBackAtTheNextStart()
+    {
+        freshPlayer();
+        loadAndWait(Songs.ClickWav);
+        loadAndWait(Songs.ClickMp3);
+        var main = new MainViewModel(a => a());
+        IMusicItem[] songs = main.WholeMusicList.Items.ToArray();
+        main.PlayListsList.CreateNewPlayList();
+        main.PlayListsList.CreateNewPlayList();
+        main.PlayListsList.SelectedPlayList.AddMusicItem(songs[1]);
+        main.PlayListsList.SelectedPlayList.AddMusicItem(songs[0]);
+        main.Dispose();
+        exitAndRestart();
+
+        var m = LanroviaDataManager.GetManager();
+        Assert.Equal(new[] { "PlayList", "PlayList(1)" }, m.PlayLists.Select(p => p.ListName));
+        Assert.Equal("PlayList(1)", m.CurrentPlayList.ListName);
+        string[] titles = new[] { songs[1], songs[0] }.Select(i => i.GetText(MusicItemColumns.Title)).ToArray();
+        Assert.Equal(titles, m.CurrentPlayList.PlayList.Select(p => p.SongInformation.SongName));
+        Assert.Contains(m.CurrentPlayList.PlayList[0], m.PlayableObjectList);
+
+        // Delete one and rename the other: the next start has the renamed one alone.
+        main = new MainViewModel(a => a());
+        main.PlayListsList.SelectedPlayList = main.PlayListsList.Items.First();
+        main.PlayListsList.DeleteSelectedPlayList();
+        main.PlayListsList.SelectedPlayList = main.PlayListsList.Items.Single();
+        main.PlayListsList.ChangeSelectedPlayListName("Evening");
+        main.Dispose();
+        exitAndRestart();
+        Assert.Equal("Evening", LanroviaDataManager.GetManager().PlayLists.Single().ListName);
+        Assert.Equal(titles, LanroviaDataManager.GetManager().CurrentPlayList.PlayList.Select(p => p.SongInformation.SongName));
+        File.Delete(LanroviaApplicationUtil.ApplicationSettingFileName);
     }
 
     [Fact]
@@ -210,7 +270,11 @@ public class PlayerDataTests
         Thread.Sleep(300);
         Assert.Contains(task.PlayableObject, pl.SourcePlayList.PlayList);
 
+        // Deleting the selected playlist tells the views that nothing is selected now.
+        int selectionChanges = 0;
+        lists.SelectedPlayListChanged += (s, e) => selectionChanges++;
         lists.DeleteSelectedPlayList();
+        Assert.Equal(1, selectionChanges);
         Assert.Null(lists.SelectedPlayList);
         Assert.Equal(new[] { "PlayList" }, lists.Items.Select(p => p.Name));
         lists.Dispose();

@@ -141,6 +141,7 @@ namespace MotionStudio
         protected readonly LanroviaDataManager _manager = LanroviaDataManager.GetManager();
         protected readonly Dictionary<SongLoadTask, ILoadingMusicItem> _loadNotYetFinishedMusics = new Dictionary<SongLoadTask, ILoadingMusicItem>();
         private readonly EventHandler<SongLoadedEventArgs> _loadTaskChanged;
+        private readonly EventHandler _playableObjectRemoved;
 
         protected AbstractMusicListViewItemsSource(Action<Action> beginInvokeByUIThread)
         {
@@ -159,6 +160,8 @@ namespace MotionStudio
             };
             _manager.LoadTaskStarted += _loadTaskChanged;
             _manager.LoadTaskFinished += _loadTaskChanged;
+            _playableObjectRemoved = (sender, e) => beginInvokeByUIThread(RaiseItemsChanged);
+            _manager.PlayableObjectRemoved += _playableObjectRemoved;
         }
 
         public abstract IEnumerable<IMusicItem> Items { get; }
@@ -182,6 +185,7 @@ namespace MotionStudio
         {
             _manager.LoadTaskStarted -= _loadTaskChanged;
             _manager.LoadTaskFinished -= _loadTaskChanged;
+            _manager.PlayableObjectRemoved -= _playableObjectRemoved;
         }
 
         protected static IPlayableMusicItem CreatePlayableMusicItem(LanroviaPlayableObject mpo)

@@ -441,8 +441,8 @@ namespace MotionStudio
 
 		/// <summary>
 		/// Restores the saved library (each analysis the resource list names, then each playable
-		/// object with its analysis) and keeps every song loaded from now on: its analysis and
-		/// playable object are saved and listed.
+		/// object with its analysis, then the playlists, selecting CurrentPlayListName's) and keeps
+		/// every song loaded from now on: its analysis and playable object are saved and listed.
 		/// </summary>
 		public static void LoadLibrary()
 		{
@@ -487,6 +487,14 @@ namespace MotionStudio
 					mpo.SavedFileName = path.DataPath;
 					manager.AddPlayableObject(mpo);
 				}
+			}
+			foreach (DataResourcePath path in paths)
+			{
+				if (path.DataType != DataResourceType.PlayList || !File.Exists(path.DataPath)) continue;
+				LanroviaPlayList playList = LanroviaPlayList.LoadFromFile(path.DataPath, manager.PlayableObjectList);
+				if (playList == null) continue;
+				manager.AddPlayList(playList);
+				if (playList.ListName == setting.CurrentPlayListName) manager.CurrentPlayList = playList;
 			}
 		}
 
@@ -607,6 +615,32 @@ namespace MotionStudio
 			{
 				LanroviaErrorManager.WriteError("SaveDataPaths", ex);
 			}
+		}
+
+		/// <summary>
+		/// Writes each playlist to its own file, listed as a PlayList resource, in place of the
+		/// files written before (so a deleted or renamed playlist leaves none), and keeps the
+		/// selected one's name in the settings.
+		/// </summary>
+		public static void SavePlayLists()
+		{
+			LanroviaDataManager manager = LanroviaDataManager.GetManager();
+			foreach (DataResourcePath path in dataResourcePaths.FindAll(p => p.DataType == DataResourceType.PlayList))
+			{
+				File.Delete(path.DataPath);
+				dataResourcePaths.Remove(path);
+			}
+			Directory.CreateDirectory(AnalyzedMusicSaveFolder);
+			foreach (LanroviaPlayList playList in manager.PlayLists)
+			{
+				string result = AnalyzedMusicSaveFolder + "\\" + GetMD5String(playList.ListName) + ".mpl";
+				using (StreamWriter output = new StreamWriter(result))
+				{
+					playList.SaveToFile(output);
+				}
+				AddResource(DataResourceType.PlayList, result);
+			}
+			setting.CurrentPlayListName = manager.CurrentPlayList != null ? manager.CurrentPlayList.ListName : "";
 		}
 
 		public static void SaveMovieEncoderSetting(ICharaminMovieWriter encoder)

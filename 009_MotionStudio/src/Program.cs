@@ -43,6 +43,7 @@ namespace MotionStudio
             LanroviaTabOwnerManager.TabOwner = form;
             Application.Run(form);
 
+            LanroviaApplicationUtil.SavePlayLists();
             LanroviaApplicationUtil.SaveApplicationSetting();
             LanroviaApplicationUtil.SaveDataPaths();
             LanroviaApplicationUtil.SendMusics();

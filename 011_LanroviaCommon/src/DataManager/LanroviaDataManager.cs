@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Lanrovia.Common.Song;
@@ -68,7 +69,8 @@ namespace Lanrovia.Common.DataManager
         }
 
         /// <summary>
-        /// Removes the song from the library and from every playlist.
+        /// Removes the song from the library and from every playlist, and deletes its saved
+        /// analysis and playable-object files, so the saved resource list drops them.
         /// </summary>
         public void RemovePlayableObject(LanroviaPlayableObject mpo)
         {
@@ -78,7 +80,17 @@ namespace Lanrovia.Common.DataManager
                 songInformations.Remove(mpo.SongInformation);
                 foreach (LanroviaPlayList pl in playLists) pl.PlayList.Remove(mpo);
             }
+            foreach (string file in new[] { mpo.SavedFileName, mpo.SongInformation.SavedFileName })
+            {
+                if (!string.IsNullOrEmpty(file)) File.Delete(file);
+            }
+            if (PlayableObjectRemoved != null) PlayableObjectRemoved(this, EventArgs.Empty);
         }
+
+        /// <summary>
+        /// Raised when a song has left the library and its playlists.
+        /// </summary>
+        public event EventHandler PlayableObjectRemoved;
 
         public void SortPlayableObject(Comparison<LanroviaPlayableObject> comparison)
         {
@@ -111,7 +123,6 @@ namespace Lanrovia.Common.DataManager
 
         public bool RemovePlayList(LanroviaPlayList playList)
         {
-            if (CurrentPlayList == playList) CurrentPlayList = null;
             return playLists.Remove(playList);
         }
 

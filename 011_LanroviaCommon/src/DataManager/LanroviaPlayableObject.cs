@@ -63,9 +63,46 @@ namespace Lanrovia.Common.DataManager
         public string ListName;
         public readonly System.Collections.Generic.List<LanroviaPlayableObject> PlayList = new System.Collections.Generic.List<LanroviaPlayableObject>();
 
+        private const string header = "Lanrovia PlayList Ver 1.0";
+
         public LanroviaPlayList(string name)
         {
             ListName = name;
+        }
+
+        /// <summary>
+        /// Writes the playlist as text: its name, then each song's .mpo file in order.
+        /// </summary>
+        public void SaveToFile(TextWriter tw)
+        {
+            tw.WriteLine(header);
+            tw.WriteLine("ListName\t{0}", ListName);
+            lock (PlayList)
+            {
+                foreach (LanroviaPlayableObject mpo in PlayList) tw.WriteLine("PlayableObject\t{0}", mpo.SavedFileName);
+            }
+        }
+
+        /// <summary>
+        /// The playlist a file holds, with the songs of the library it names (others are skipped),
+        /// or null when it is not a playlist file.
+        /// </summary>
+        public static LanroviaPlayList LoadFromFile(string fileName, System.Collections.Generic.List<LanroviaPlayableObject> library)
+        {
+            LanroviaPlayList playList = new LanroviaPlayList("");
+            using (StreamReader sr = new StreamReader(fileName))
+            {
+                if (sr.ReadLine() != header) return null;
+                while (sr.Peek() > -1)
+                {
+                    string[] parts = sr.ReadLine().Split('\t');
+                    if (parts.Length != 2) continue;
+                    if (parts[0] == "ListName") playList.ListName = parts[1];
+                    LanroviaPlayableObject mpo = parts[0] == "PlayableObject" ? library.Find(p => p.SavedFileName == parts[1]) : null;
+                    if (mpo != null) playList.PlayList.Add(mpo);
+                }
+            }
+            return playList;
         }
 
         public override string ToString()
