@@ -39,14 +39,21 @@ public class PluginInstallerTests
         Assert.False(PluginManager.InstallPlugin(package + ".missing", plugins));
     }
 
+    /// <summary>
+    /// The installer's list address, its setting PluginInfoURL.
+    /// </summary>
+    static Uri pluginListUrl()
+    {
+        Type settings = typeof(PluginInformation).Assembly.GetType("OmpPluginInstaller.Properties.Settings");
+        return new Uri((string)settings.GetProperty("PluginInfoURL").GetValue(settings.GetProperty("Default").GetValue(null)));
+    }
+
     [Fact]
     public void PluginListIsReadFromTheConfiguredServerInPlace()
     {
         // The installer's list address (its setting) points at this machine.
         var listener = new HttpListener();
-        Type settings = typeof(PluginInformation).Assembly.GetType("OmpPluginInstaller.Properties.Settings");
-        object values = settings.GetProperty("Default").GetValue(null);
-        Uri url = new Uri((string)settings.GetProperty("PluginInfoURL").GetValue(values));
+        Uri url = pluginListUrl();
         Assert.True(url.IsLoopback);
         listener.Prefixes.Add(url.GetLeftPart(UriPartial.Authority) + "/");
         listener.Start();
@@ -93,8 +100,7 @@ public class PluginInstallerTests
             files["/" + name + ".plgpkg"] = package.ToArray();
             list.AppendFormat("{0}\tOMP\tTest\thttp://127.0.0.1:8932/{0}.plgpkg\ttrue\n", name);
         }
-        Type settings = typeof(PluginInformation).Assembly.GetType("OmpPluginInstaller.Properties.Settings");
-        files[new Uri((string)settings.GetProperty("PluginInfoURL").GetValue(settings.GetProperty("Default").GetValue(null))).AbsolutePath] = Encoding.UTF8.GetBytes(list.ToString());
+        files[pluginListUrl().AbsolutePath] = Encoding.UTF8.GetBytes(list.ToString());
 
         var hits = new Dictionary<string, int>();
         var listener = new HttpListener();
@@ -141,7 +147,7 @@ public class PluginInstallerTests
         finally
         {
             listener.Close();
-            form.Dispose();
+            if (form != null) form.Dispose();
             // Under the test host the plugins folder is the SDK's: take the test's files out again.
             foreach (string name in new[] { "First", "Second" }) File.Delete(Path.Combine(MotionStudio.LanroviaApplicationUtil.PluginFolder, name + ".txt"));
         }
