@@ -123,6 +123,8 @@ public class CTUtilCLRTests
     public void BoxAndSphereMeshesAreClosedAndRender()
     {
         CtMeshContainer box = CtMeshContainer.CreateBox(2, 4, 6, Color.Red, Color.Gray);
+        // A box has no bone palette: updating its bones does nothing.
+        box.UpdateBoneMatrices();
         var mesh = (CtBufferedVerticesMesh)box.Meshes[0];
         Assert.Equal(12, mesh.BufferedFaces.Count);
         foreach (CtVertex v in mesh.BufferedVertices)
@@ -183,13 +185,28 @@ public class CTUtilCLRTests
         public void Wheel(System.Windows.Forms.MouseEventArgs e) { OnMouseWheel(e); }
     }
 
+    class FormHost : CtWmForm
+    {
+        public FormHost() { CreateGraphicsInterface(); }
+    }
+
     [Fact]
     public void HostsMakeTheirInterfaceAndPassUntakenMouseEventsOn()
     {
         var host = new Host { Size = new Size(200, 100) };
         CtGraphicsInterface gi = host.CreateGraphicsInterface();
+        // An interface made before the control is created is kept.
+        host.CreateControl();
+        Assert.True(host.Created);
         Assert.Same(gi, host.GraphicsInterface);
         Assert.NotNull(host.WindowManager);
+        using (var form = new FormHost())
+        {
+            CtGraphicsInterface fgi = form.GraphicsInterface;
+            form.Show();
+            Assert.Same(fgi, form.GraphicsInterface);
+            Assert.NotNull(form.WindowManager);
+        }
         int downs = 0, wheels = 0;
         host.MouseDown += (s, e) => downs++;
         host.MouseWheel += (s, e) => wheels++;

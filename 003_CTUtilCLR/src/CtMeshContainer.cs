@@ -104,7 +104,8 @@ namespace CTUtilCLR {
 			for( int i = 0; i < RootBones.Count; ++i ) {
 				CtBone.UpdateBoneMatrix( null, RootBones[i] );
 			}
-			// This needs MatrixPallet to be non-null, unlike UpdateSoftwareBlendMesh.
+			// Models without a palette have no offset matrices to update.
+			if( MatrixPallet == null ) { return; }
 			for( int i = 0; i < MatrixPallet.GetBoneCount(); ++i ) {
 				CtBone bone = MatrixPallet.GetBone( i );
 				// OffsetMatrix is applied before the bone's transformed matrix, and the result is

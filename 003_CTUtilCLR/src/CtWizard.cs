@@ -55,9 +55,9 @@ namespace CTUtilCLR
             {
                 CT_DialogResult result = CTUtilAPI.WidgetManager_ShowDialog((CT_UIWindow*)wizard,
                     (HWND__*)hwnd.ToPointer());
+                // Anything but OK (a cancel or a closed dialog) is not an acceptance.
+                dr = result == CT_DialogResult.OK ? DialogResult.OK : DialogResult.Cancel;
             }
-            // The native result is not mapped, so this always returns OK.
-            dr = DialogResult.OK;
             return dr;
         }
 
@@ -70,12 +70,8 @@ namespace CTUtilCLR
                 // This is a custom release.
                 ReleaseResources();
             }
-            else
-            {
-                // Release runs only on the finalizer path; an explicit Dispose uses the custom
-                // release instead.
-                Release();
-            }
+            // The native wizard is released on both the Dispose and the finalizer path.
+            Release();
         }
 
         public void Dispose()

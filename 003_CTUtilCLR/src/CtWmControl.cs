@@ -19,10 +19,8 @@ namespace CTUtilCLR
         protected bool freeSpaceDown;
         protected override void OnCreateControl()
         {
-            // Clears any earlier interface so a fresh handle starts unpainted until
-            // CreateGraphicsInterface is called again.
-            gi = null;
-            wm = null;
+            // An interface made before the control was created is kept.
+            base.OnCreateControl();
         }
 
         protected override void OnMouseDown(MouseEventArgs e)

@@ -13,8 +13,7 @@ namespace CTUtilCLR
 
         protected override void OnLoad(EventArgs e)
         {
-            gi = null;
-            wm = null;
+            // An interface made in the derived form's constructor is kept.
             base.OnLoad(e);
         }
 
@@ -76,8 +75,8 @@ namespace CTUtilCLR
         }
 
         /// <summary>
-        /// The engine canvas follows the client size once a graphics interface exists, and this
-        /// runs before the base Resize event.
+        /// The engine canvas and the window manager follow the client size once a graphics
+        /// interface exists, and this runs before the base Resize event.
         /// </summary>
         protected override void OnResize(EventArgs e)
         {
@@ -85,6 +84,10 @@ namespace CTUtilCLR
             {
                 SizeF size = this.ClientSize;
                 gi.SetCanvasSize(size);
+            }
+            if (wm != null)
+            {
+                wm.SetWindowManagerSize(this.ClientSize);
             }
             base.OnResize(e);
 
@@ -134,6 +137,10 @@ namespace CTUtilCLR
             {
                 SizeF size = this.ClientSize;
                 gi.SetCanvasSize(size);
+            }
+            if (wm != null)
+            {
+                wm.SetWindowManagerSize(this.ClientSize);
             }
 
             // Opaque is set after the interface exists, so WinForms stops erasing the background

@@ -49,7 +49,6 @@ namespace MotionStudio
             owner.WmControl.Dock = DockStyle.None;
             owner.WmControl.Parent = panel;
             panel.Size = Size.Round(clientSize);
-            if (owner.WmControl.GraphicsInterface == null && owner.WmControl.Created) owner.WmControl.CreateGraphicsInterface();
             Tab.TabActivate(area(clientSize));
         }
 

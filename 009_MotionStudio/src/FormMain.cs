@@ -155,17 +155,9 @@ namespace MotionStudio
             get { return this; }
         }
 
-        /// <summary>
-        /// The shared view's interface, made again when creating the view's control has cleared it
-        /// (CtWmControl.OnCreateControl).
-        /// </summary>
         public CtGraphicsInterface GraphicsInterface
         {
-            get
-            {
-                if (WmControl.GraphicsInterface == null) WmControl.CreateGraphicsInterface();
-                return WmControl.GraphicsInterface;
-            }
+            get { return WmControl.GraphicsInterface; }
         }
 
         /// <summary>

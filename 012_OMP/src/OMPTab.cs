@@ -166,7 +166,6 @@ namespace OMP
             wmControl.Parent = pnView;
             wmControl.Dock = DockStyle.Fill;
             wmControl.Visible = true;
-            if (wmControl.GraphicsInterface == null && wmControl.Created) wmControl.CreateGraphicsInterface();
             OnTabContainerResized(clientSize);
         }
 
