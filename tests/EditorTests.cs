@@ -68,6 +68,8 @@ public class EditorTests
             // A motion chosen from the pack plays on the model.
             find<TabControl>(ctrl, "tabCtrl").SelectedIndex = 1;
             Application.DoEvents();
+            // A save that fails leaves the view drawing: the motion below still plays.
+            Assert.ThrowsAny<IOException>(() => tab.SaveFile(Path.Combine(Songs.Folder, "no-such-folder", "x.mcha")));
             var motions = (Charamin.Lib.CmLibrarySelectionControl)ctrl.Controls.Find("clbMotion", true).Single();
             var walk = LanroviaDataManager.GetManager().MotionPacks[0].Motions.First(mo => mo.Name == "Walk Forward");
             var list = (ListView)motions.Controls[0];
@@ -83,6 +85,29 @@ public class EditorTests
         finally
         {
             form.Dispose();
+        }
+    }
+
+    [Fact]
+    public void CharacterPanelLoadsWithNoMotionPackInstalled()
+    {
+        var packs = LanroviaDataManager.GetManager().MotionPacks;
+        var installed = packs.ToList();
+        packs.Clear();
+        try
+        {
+            using (var host = new Form())
+            {
+                var ctrl = new CsCharacterEditControl(null);
+                host.Controls.Add(ctrl);
+                host.Show();
+                Assert.Empty(find<ComboBox>(ctrl, "comMotionPack").Items);
+                Assert.False(ctrl.Enabled);
+            }
+        }
+        finally
+        {
+            packs.AddRange(installed);
         }
     }
 

@@ -97,9 +97,8 @@ namespace Torsavia.StageEditor
 				comMotionPack.Items.Add(mp);
 			}
 			comMotionPack.EndUpdate();
-			// Requires at least one installed motion pack. With an empty list this assignment
-			// throws.
-			comMotionPack.SelectedIndex = 0;
+			// With no motion pack installed, nothing is selected and the motion list stays empty.
+			if (comMotionPack.Items.Count > 0) comMotionPack.SelectedIndex = 0;
 			SetCharacterToUI();
 		}
 
@@ -173,11 +172,14 @@ namespace Torsavia.StageEditor
 			pbThumbnail.BackgroundImage = danceModel.ThumbnailBitmap;
 
 			cbWarning.Checked = danceModel.IsHasOutputWarningMessage;
-			// Without a warning, the text box keeps whatever it showed before. Only the Japanese
-			// text is loaded.
+			// Without a warning, the text box is emptied. Only the Japanese text is loaded.
 			if (danceModel.IsHasOutputWarningMessage)
 			{
 				tbEmWarning.Text = danceModel.GetOutputWarningMessage(MchaLanguageID.Japanese);
+			}
+			else
+			{
+				tbEmWarning.Text = "";
 			}
 
 			cbAllowShot.Checked = danceModel.IsAllowShotPhoto;
@@ -570,13 +572,15 @@ namespace Torsavia.StageEditor
 		private void bAddCopyRight_Click(object sender, EventArgs e)
 		{
 			if (isUpdateLock) return;
-			FormEditCopyRight fec = new FormEditCopyRight();
-			DialogResult dr = fec.ShowDialog(this);
-			if (dr == DialogResult.OK)
+			using (FormEditCopyRight fec = new FormEditCopyRight())
 			{
-				string cr = fec.Copyright;
-				lbCopyRights.Items.Add(cr);
-				updateModelCopyrights();
+				DialogResult dr = fec.ShowDialog(this);
+				if (dr == DialogResult.OK)
+				{
+					string cr = fec.Copyright;
+					lbCopyRights.Items.Add(cr);
+					updateModelCopyrights();
+				}
 			}
 		}
 
@@ -607,13 +611,19 @@ namespace Torsavia.StageEditor
 
 		private void pbThumbnail_Click(object sender, EventArgs e)
 		{
-			OpenFileDialog ofd = new OpenFileDialog();
-			ofd.Filter = "图片文件|*.bmp;*.png;*.jpg;*.gif";
-			if (ofd.ShowDialog(this) == DialogResult.OK)
+			using (OpenFileDialog ofd = new OpenFileDialog())
 			{
-				Bitmap b = new Bitmap(ofd.FileName);
-				danceModel.ThumbnailBitmap = b;
-				pbThumbnail.BackgroundImage = b;
+				ofd.Filter = "图片文件|*.bmp;*.png;*.jpg;*.gif";
+				if (ofd.ShowDialog(this) == DialogResult.OK)
+				{
+					// A copy, so the image file is not kept locked.
+					Bitmap b;
+					using (Bitmap f = new Bitmap(ofd.FileName)) b = new Bitmap(f);
+					Image old = danceModel.ThumbnailBitmap;
+					danceModel.ThumbnailBitmap = b;
+					pbThumbnail.BackgroundImage = b;
+					if (old != null) old.Dispose();
+				}
 			}
 		}
 

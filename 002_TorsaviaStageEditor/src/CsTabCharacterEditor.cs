@@ -8,6 +8,7 @@ using System.Drawing;
 using Lanrovia.Common.CameraWork;
 using Charamin.UI;
 using Lanrovia.Common.UI;
+using Lanrovia.Common;
 
 namespace Torsavia.StageEditor
 {
@@ -166,10 +167,6 @@ namespace Torsavia.StageEditor
 				{
 					form.ProgressMessage = "保存中...";
 
-					// This is set from inside the task; WmRender skips frames while it is true,
-					// and showErrrorDialog clears it again.
-					isSaving = true;
-
 					string headerFile = sfDlg.FileName + ".header";
 					string bodyFile = sfDlg.FileName + ".body";
 
@@ -188,13 +185,17 @@ namespace Torsavia.StageEditor
 						}
 
 					}
-					// The warning list is shown on the UI thread after both files are closed. If
-					// writing throws, this line is never reached and isSaving stays true.
+					// The warning list is shown on the UI thread after both files are closed.
 					tabOwner.Control.BeginInvoke(new EventHandler(showErrrorDialog));
 					return;
 				});
+				// Set on the UI thread before the task starts, so no frame is being drawn while the
+				// model is written. WmRender skips frames while it is true; showErrrorDialog clears
+				// it again, or the line below when writing threw.
+				isSaving = true;
 				FormAsyncTask formTask = new FormAsyncTask(task, "保存"); 
 				formTask.ShowDialog(tabOwner.Control);
+				if (formTask.Error != null) isSaving = false;
 			}
 		}
 
@@ -239,17 +240,28 @@ namespace Torsavia.StageEditor
 		}
 		void loadCharacter(object sender, EventArgs e)
 		{
-			// This waits for a first complete frame. WmRender returns early while danceModel is
-			// null or a save is running, so no frame is counted then.
+			// This waits for a first frame, drawn or failed. WmRender returns early while
+			// danceModel is null or a save is running, so no frame is counted then.
 			while (!isWMRenderCalled)
 				System.Threading.Thread.Sleep(10);
 
 			if (danceModel != null)
 			{
-				danceModel.LoadResource(tabOwner.GraphicsInterface);
-				// The camera work is activated only after the model resources exist, since it
-				// needs the model's bones.
-				editCameraWork.CameraWorkActivate(danceModel);
+				// WmRender skips its frames while the model is loaded here.
+				lock (danceModel)
+				{
+					try
+					{
+						danceModel.LoadResource(tabOwner.GraphicsInterface);
+						// The camera work is activated only after the model resources exist, since it
+						// needs the model's bones.
+						editCameraWork.CameraWorkActivate(danceModel);
+					}
+					catch (Exception ex)
+					{
+						tabOwner.Control.BeginInvoke(new Action(() => LanroviaErrorManager.ShowErrorDialog(tabTitle, ex)));
+					}
+				}
 			}
 			tabOwner.Control.BeginInvoke(new EventHandler(characterLoaded));
 		}
@@ -322,7 +334,7 @@ namespace Torsavia.StageEditor
 			picVBorder.Size = new Size(borderWidth, clientSize.Height);
 			picVBorder.Location = new Point(clientSize.Left + borderOffset, clientSize.Top);
 
-			tabOwner.WmControl.Bounds = new Rectangle(clientSize.Left, clientSize.Top, picVBorder.Left, clientSize.Height);
+			tabOwner.WmControl.Bounds = new Rectangle(clientSize.Left, clientSize.Top, picVBorder.Left - clientSize.Left, clientSize.Height);
 			charEditCtrl.Bounds = new Rectangle(
 					picVBorder.Right,
 					clientSize.Top,
@@ -336,15 +348,23 @@ namespace Torsavia.StageEditor
 		public void SaveFile(string fileName)
 		{
 			// The model is written on the UI thread. isSaving is cleared later by
-			// showErrrorDialog, posted through BeginInvoke.
+			// showErrrorDialog, posted through BeginInvoke, or at once when the write fails.
 			isSaving = true;
 
-			using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+			try
 			{
-				using (BinaryWriter bw = new BinaryWriter(fs))
+				using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write))
 				{
-					danceModel.WriteModelToMchaFile(bw, charEditCtrl.PermissionFlags);
+					using (BinaryWriter bw = new BinaryWriter(fs))
+					{
+						danceModel.WriteModelToMchaFile(bw, charEditCtrl.PermissionFlags);
+					}
 				}
+			}
+			catch
+			{
+				isSaving = false;
+				throw;
 			}
 			tabOwner.Control.BeginInvoke(new EventHandler(showErrrorDialog));
 		}
@@ -394,6 +414,7 @@ namespace Torsavia.StageEditor
 		{
 			if (danceModel == null) return;
 			if (isSaving) return;
+			if (!System.Threading.Monitor.TryEnter(danceModel)) return;
 			try
 			{
 				//	Rendererクライアントサイズを自分のコントロールのサイズへ
@@ -447,7 +468,16 @@ namespace Torsavia.StageEditor
 				gi.Present();
 				isWMRenderCalled = true;
 			}
-			catch { }
+			catch (Exception ex)
+			{
+				// The first failure is logged, and the loader waits no longer for a frame.
+				if (!isWMRenderCalled) LanroviaErrorManager.WriteError(tabTitle, ex);
+				isWMRenderCalled = true;
+			}
+			finally
+			{
+				System.Threading.Monitor.Exit(danceModel);
+			}
 		}
 
 		public bool IsDeletable

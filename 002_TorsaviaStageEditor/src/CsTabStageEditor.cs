@@ -6,6 +6,7 @@ using CTUtilCLR;
 using System.Drawing;
 using Charamin.UI;
 using System.Threading;
+using Lanrovia.Common;
 
 namespace Torsavia.StageEditor
 {
@@ -149,15 +150,25 @@ namespace Torsavia.StageEditor
 		/// </summary>
 		void loadStage(object sender, EventArgs e)
 		{
-			// If WmRender never succeeds, for example because it keeps throwing, this loop never
-			// ends.
+			// WmRender sets the flag after its first frame, whether drawn or failed.
 			while (!isWMRenderCalled)
 				Thread.Sleep(10);
 
 			if (stage != null)
 			{
-				stage.LoadResource(tabOwner.GraphicsInterface);
-				tabOwner.Renderer.InitDropObjectParams(stage);
+				// WmRender skips its frames while the stage is loaded here.
+				lock (stage)
+				{
+					try
+					{
+						stage.LoadResource(tabOwner.GraphicsInterface);
+						tabOwner.Renderer.InitDropObjectParams(stage);
+					}
+					catch (Exception ex)
+					{
+						tabOwner.Control.BeginInvoke(new Action(() => LanroviaErrorManager.ShowErrorDialog(tabTitle, ex)));
+					}
+				}
 			}
 			// The stage is handed to the edit control through BeginInvoke so the control is
 			// touched only on the UI thread.
@@ -241,9 +252,7 @@ namespace Torsavia.StageEditor
 			picVBorder.Size = new Size(borderWidth, clientSize.Height);
 			picVBorder.Location = new Point(clientSize.Left + borderOffset, clientSize.Top);
 
-			// The width given is picVBorder.Left, an absolute coordinate, so it matches the gap to
-			// the border only when clientSize.Left is 0.
-			tabOwner.WmControl.Bounds = new Rectangle(clientSize.Left, clientSize.Top, picVBorder.Left, clientSize.Height);
+			tabOwner.WmControl.Bounds = new Rectangle(clientSize.Left, clientSize.Top, picVBorder.Left - clientSize.Left, clientSize.Height);
 			stageEditCtrl.Bounds = new Rectangle(
 					picVBorder.Right,
 					clientSize.Top,
@@ -289,11 +298,12 @@ namespace Torsavia.StageEditor
 		{
 		}
 		/// <summary>
-		/// Any exception is swallowed, and isWMRenderCalled is set only after a full frame has been
-		/// presented.
+		/// isWMRenderCalled is set after the first frame, presented or failed; the first failure is
+		/// logged.
 		/// </summary>
 		public void WmRender(CtGraphicsInterface gi, OMP.OMPRenderer renderer)
 		{
+			if (!Monitor.TryEnter(stage)) return;
 			try
 			{
 				//	Rendererクライアントサイズを自分のコントロールのサイズへ
@@ -333,7 +343,15 @@ namespace Torsavia.StageEditor
 				gi.Present();
 				isWMRenderCalled = true;
 			}
-			catch{}
+			catch (Exception ex)
+			{
+				if (!isWMRenderCalled) LanroviaErrorManager.WriteError(tabTitle, ex);
+				isWMRenderCalled = true;
+			}
+			finally
+			{
+				Monitor.Exit(stage);
+			}
 		}
 
 		public bool IsDeletable
