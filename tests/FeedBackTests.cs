@@ -43,14 +43,7 @@ public class FeedBackTests : IDisposable
     /// </summary>
     static void showError(string message)
     {
-        var timer = new System.Windows.Forms.Timer { Interval = 200 };
-        timer.Tick += (s, e) =>
-        {
-            foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) if (f.Modal) f.Close();
-        };
-        timer.Start();
-        LanroviaErrorManager.ShowErrorDialog(message, new InvalidOperationException("bad state"));
-        timer.Stop();
+        using (Songs.CloseModals()) LanroviaErrorManager.ShowErrorDialog(message, new InvalidOperationException("bad state"));
     }
 
     static void addHistory(int count)

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Lanrovia.Common;
 using OMPPlugins;
 
@@ -48,6 +49,20 @@ public static class Songs
             System.Threading.Thread.Sleep(25);
         }
         Xunit.Assert.True(done());
+    }
+
+    /// <summary>
+    /// Closes each modal window (a message box) that comes up on this thread until disposed.
+    /// </summary>
+    public static System.Windows.Forms.Timer CloseModals()
+    {
+        var timer = new System.Windows.Forms.Timer { Interval = 200 };
+        timer.Tick += (s, e) =>
+        {
+            foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList()) if (f.Modal) f.Close();
+        };
+        timer.Start();
+        return timer;
     }
 
     public static void Run(string file, string args)

@@ -102,15 +102,25 @@ namespace OmpPluginInstaller
             }
             catch (Exception ex)
             {
+                downloadClient = null;
                 LanroviaErrorManager.ShowErrorDialog(
                     this, "Failed to donwload the Plugin.",
                     MessageBoxIcon.Error,
                     ex);
+                // The rest of the list is still installed.
+                doneInstall(pi);
             }
         }
 
         void wc_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            ((WebClient)sender).Dispose();
+            if (e.Cancelled)
+            {
+                // The form was closed: nothing more is installed.
+                File.Delete(currentDownloadFileName);
+                return;
+            }
             currentProgress = 100;
             this.Invoke(new EventHandler(updateProgress));
             if (e.Error == null && !e.Cancelled)
@@ -124,9 +134,16 @@ namespace OmpPluginInstaller
                     }
                 }
             }
-            else if (File.Exists(currentDownloadFileName))
+            else
             {
-                File.Delete(currentDownloadFileName);
+                this.Invoke(new Action(() => LanroviaErrorManager.ShowErrorDialog(
+                    this, "Failed to donwload the Plugin.",
+                    MessageBoxIcon.Error,
+                    e.Error)));
+                if (File.Exists(currentDownloadFileName))
+                {
+                    File.Delete(currentDownloadFileName);
+                }
             }
             downloadClient = null;
             PluginInformation done = currentInstallPlugin;

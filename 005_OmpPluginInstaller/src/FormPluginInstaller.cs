@@ -26,7 +26,22 @@ namespace OmpPluginInstaller
             handler.BeginInvoke(
                 ref plugins,
                 new LoadPluginInfoFinishedHandler(ProcessGetResponseCallback),
-                null,
+                ar =>
+                {
+                    try
+                    {
+                        handler.EndInvoke(ref plugins, ar);
+                    }
+                    catch (Exception ex)
+                    {
+                        // The list stays empty; the progress bar goes and the user is told.
+                        this.BeginInvoke(new Action(() =>
+                        {
+                            UpdateListView(this, EventArgs.Empty);
+                            LanroviaErrorManager.ShowErrorDialog(this, "Failed to load the Plugin list.", MessageBoxIcon.Error, ex);
+                        }));
+                    }
+                },
                 null);
         }
 
