@@ -40,6 +40,7 @@ public class DanceTests
     [Fact]
     public void DanceForAnAnalysedSongCoversItsMeasuresAndMovesTheModel()
     {
+        Songs.Decoder();
         SongInformation si = new SongLoaderOriginal().Load(Songs.ClickWav);
         var model = new OmpDanceModel("default.mcha", null);
         var maker = new DanceMaker(shippedMotions());
@@ -60,6 +61,10 @@ public class DanceTests
             wrists.Add(model.GetBonePosition("LeftWrist").ToString());
         }
         Assert.True(wrists.Count > 10);
+
+        // With no motion that fits, making a dance fails instead of trying forever.
+        var none = System.Threading.Tasks.Task.Run(() => new DanceMaker(new List<IDanceMotion>()).MakeDance(song(3), model));
+        Assert.Throws<AggregateException>(() => none.Wait(TimeSpan.FromSeconds(60)));
     }
 
     [Fact]

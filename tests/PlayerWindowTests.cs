@@ -36,6 +36,8 @@ public class PlayerWindowTests
     public void LoadSongsEndsOkInTheLibraryListAndPlayPosesTheDancer()
     {
         FormMain form = openPlayer();
+        bool libraryClosed = false;
+        form.LibraryTab.HandleDestroyed += (s, e) => libraryClosed = true;
         try
         {
             loadAndPlay(form);
@@ -44,6 +46,8 @@ public class PlayerWindowTests
         {
             form.Dispose();
         }
+        // The library tab's handle goes with the window, and those listening hear it.
+        Assert.True(libraryClosed);
     }
 
     static void loadAndPlay(FormMain form)

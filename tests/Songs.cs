@@ -18,6 +18,10 @@ public static class Songs
 
     public static string ClickWav { get { return make("click.wav", ""); } }
     public static string ClickMp3 { get { return make("click.mp3", "-metadata title=Clicks -metadata artist=Tester -metadata album=Tempo100 -id3v2_version 3"); } }
+    /// <summary>
+    /// The clicks over pink noise.
+    /// </summary>
+    public static string NoisyClickWav { get { return make("noisy.wav", "-f lavfi -i anoisesrc=c=pink:r=22050:a=0.1:d=30:seed=1 -filter_complex amix=inputs=2:normalize=0"); } }
 
     static string make(string name, string args)
     {

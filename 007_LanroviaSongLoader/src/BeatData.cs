@@ -153,12 +153,11 @@ namespace Lanrovia.SongLoader
         /// <param name="filter"></param>
         public void AdjustBeat(double[] peekVector, double[] filterWeight)
         {
-
+            // The beat moves to the strongest weighted peak in the window after it.
+            double temp = 0;
+            float work = this.Frame;
             for (int fi = 0; fi < filterWeight.Length; fi++)
             {
-                double temp = 0;
-                float work = this.Frame;
-
                 int index2 = Frame + fi;
 
                 if ((index2 >= 0 && index2 < peekVector.Length) && (peekVector[index2] * filterWeight[fi] > temp))
@@ -166,9 +165,8 @@ namespace Lanrovia.SongLoader
                     work = index2;
                     temp = peekVector[index2] * filterWeight[fi];
                 }
-
-                Frame = (int)work;
             }
+            Frame = (int)work;
         }
 
         /// <summary>

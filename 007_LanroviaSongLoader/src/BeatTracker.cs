@@ -149,11 +149,11 @@ namespace Lanrovia.SongLoader
                         }
                     }
 
-                    // The sort is ascending by Vector, so the first entries taken are the smallest
-                    // positive values.
+                    // The sort is descending by Vector, so the first entries taken are the strongest
+                    // peaks.
                     ordVector.Sort(delegate(VectorTimePair v0, VectorTimePair v1)
                     {
-                        return Math.Sign(v0.Vector - v1.Vector);
+                        return Math.Sign(v1.Vector - v0.Vector);
                     });
 
                     // Each vector gives at most 16 seed tracks, each starting at startBeatSpan and

@@ -32,9 +32,7 @@ namespace Lanrovia.SongLoader
                 json = sr.ReadToEnd();
             }
             string musicFileName = Path.Combine(directoryName, songName + ".mp3");
-            // Always passes false, so the isUseInitialData argument of this overload has no
-            // effect.
-            return Load(songName, musicFileName, json, false);
+            return Load(songName, musicFileName, json, isUseInitialData);
         }
 
 
@@ -44,8 +42,7 @@ namespace Lanrovia.SongLoader
         {
             SongInformation info = new SongInformation(songName, musicFileName);
 
-			// If parsing fails, an empty object comes back and the analysis member accesses below
-			// throw.
+			// If parsing fails, the parse error is raised.
 			SonfAnalyzeInfo songInfo = loadFromJsonString(json);
 
 			info.Battutas.Clear();
@@ -182,6 +179,7 @@ namespace Lanrovia.SongLoader
             catch (Exception ex)
             {
                 Lanrovia.Common.LanroviaErrorManager.WriteError("", ex);
+                throw;
             }
             return songInfo;
         }

@@ -115,6 +115,8 @@ namespace Lanrovia.SongLoader
                     // at 0.5 and 1.0.
                     songInfo.Beats.Add(new BeatInfo(2, ((2 * b.Beats[0].Time) + b.Beats[2].Time) / 3f));
                     songInfo.Beats.Add(new BeatInfo(3, ((1 * b.Beats[0].Time) + (2 * b.Beats[2].Time)) / 3f));
+                    // The last real beat becomes the measure's fourth.
+                    b.Beats[2].BeatIndex = 4;
                     songInfo.Beats.Add(b.Beats[2]);
                 }
                 else if (b.Beats.Count == 2)
@@ -122,6 +124,7 @@ namespace Lanrovia.SongLoader
                     songInfo.Beats.Add(b.Beats[0]);
                     songInfo.Beats.Add(new BeatInfo(2, ((2 * b.Beats[0].Time) + b.Beats[1].Time) / 3f));
                     songInfo.Beats.Add(new BeatInfo(3, ((1 * b.Beats[0].Time) + (2 * b.Beats[1].Time)) / 3f));
+                    b.Beats[1].BeatIndex = 4;
                     songInfo.Beats.Add(b.Beats[1]);
                 }
             }

@@ -563,10 +563,9 @@ namespace Lanrovia.SongLoader
             for (int i = 0; i < lists.Length; i++)
             {
                 lists[i] = new List<SpectrumPatternSector>();
-                // Builds one list per phase of four-beat groups. Each group also holds its
-                // neighbour beats, with null at the start; `< Count-4` means the final full group
-                // is never included.
-                for (int j = i; j < Beats.Count - 4; j += 4)
+                // Builds one list per phase of four-beat groups, the final full group included.
+                // Each group also holds its neighbour beats, with null at either end.
+                for (int j = i; j + 3 < Beats.Count; j += 4)
                 {
                     lists[i].Add(new SpectrumPatternSector(j - 1 >= 0 ? this.Beats[j - 1] : null, this.Beats[j], this.Beats[j + 1], this.Beats[j + 2], this.Beats[j + 3], j + 4 < Beats.Count ? this.Beats[j + 4] : null));
                 }

@@ -20,6 +20,7 @@ namespace MotionStudio
     private MusicItemColumns? _orderBy;
     private EventHandler _orderByChanged;
     private EventHandler<MusicItemEditedEventArgs> _musicItemEdited;
+    private Font _emphasisFont;
 
     #endregion
 
@@ -169,7 +170,7 @@ namespace MotionStudio
             listViewItem.BackColor = this.listView1.Items.Count % 2 == 0 ? this.OddItemColor : this.EvenItemColor;
             if (getIsEmphasizedItemPredicate(item))
             {
-              listViewItem.Font = new Font(listViewItem.Font, FontStyle.Bold);
+              listViewItem.Font = _emphasisFont ?? (_emphasisFont = new Font(listViewItem.Font, FontStyle.Bold));
             }
             this.listView1.Items.Add(listViewItem);
 

@@ -56,11 +56,12 @@ namespace MotionStudio
 
         /// <summary>
         /// Disposed here because, once the handle is gone, the view model's Invoke delegate can no
-        /// longer reach the UI thread.
+        /// longer reach the UI thread; a handle made again for a property change keeps it.
         /// </summary>
         protected override void OnHandleDestroyed(EventArgs e)
         {
-            _viewModel.Dispose();
+            if (!RecreatingHandle) _viewModel.Dispose();
+            base.OnHandleDestroyed(e);
         }
 
         #region ILanroviaTabContainer Members

@@ -14,8 +14,10 @@ namespace MotionStudio
 
         private void bFeedBackSetting_Click(object sender, EventArgs e)
         {
-            FormUserFeedBack frm = new FormUserFeedBack();
-            frm.ShowDialog(this);
+            using (FormUserFeedBack frm = new FormUserFeedBack())
+            {
+                frm.ShowDialog(this);
+            }
         }
 
         private void FormVersion_Load(object sender, EventArgs e)

@@ -15,7 +15,7 @@ namespace OMPPlugins
         #region IAudioDecoder メンバ
         private string[] supportedExtensions = { ".mp3", ".wav", ".aac", ".mp4", ".m4a", ".3gp" };
         private string ffmpegPath = Path.Combine(System.Windows.Forms.Application.StartupPath, @"plugins\ffmpeg.exe");
-        private string tmpPlayFileName = Path.GetTempFileName() + ".wav";
+        private string tmpPlayFileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".wav");
         private AudioFileInformation audioTagInfo = null;
         public void SetApplicationVersion(string versionStr)
         {
@@ -54,10 +54,9 @@ namespace OMPPlugins
         }
         public byte[] Decode(string fileName, int channel, int smaplerate, int samplebits)
         {
-            string sWaveFileName = Path.GetTempFileName() + ".wav";
+            string sWaveFileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".wav");
 
-            // Only 16 selects signed 16-bit PCM; any other bit depth yields unsigned 8-bit. -y
-            // lets the converter overwrite the empty file GetTempFileName just created.
+            // Only 16 selects signed 16-bit PCM; any other bit depth yields unsigned 8-bit.
             string arg = string.Format("-y -i \"{0}\" -vn -acodec {1} -ac {2} -ar {3} -f wav \"{4}\"", fileName, samplebits == 16 ? "pcm_s16le" : "pcm_u8", channel, smaplerate, sWaveFileName);
             ProcessStartInfo psi = new ProcessStartInfo();
             psi.FileName = ffmpegPath;
@@ -78,12 +77,22 @@ namespace OMPPlugins
             if (File.Exists(sWaveFileName))
             {
                 //音声データ読み込み
-                using (FileStream fs = new FileStream(sWaveFileName, FileMode.Open, FileAccess.Read))
+                try
                 {
-                    using (BinaryReader br = new BinaryReader(fs))
+                    using (FileStream fs = new FileStream(sWaveFileName, FileMode.Open, FileAccess.Read))
                     {
-                        result = WaveFileManager.ReadWaveFile(br, out wff);
+                        using (BinaryReader br = new BinaryReader(fs))
+                        {
+                            result = WaveFileManager.ReadWaveFile(br, out wff);
+                        }
                     }
+                }
+                catch
+                {
+                    // A wave the converter left malformed is not kept.
+                    File.Delete(sWaveFileName);
+                    p.Dispose();
+                    throw;
                 }
 
                 //タグ情報読み込み
@@ -110,7 +119,12 @@ namespace OMPPlugins
                         // Non-MP3 tags are read back from the LIST chunk the converter copies into
                         // its wave output, so this must run before the temporary file is deleted.
                         AudioFileInformation af = readTagInfoFromWaveFile(sWaveFileName);
-                        if (af != null) audioTagInfo = af;
+                        if (af != null)
+                        {
+                            // A LIST chunk without a title (only the encoder's tag) keeps the file name.
+                            if (string.IsNullOrEmpty(af.Title)) af.Title = audioTagInfo.Title;
+                            audioTagInfo = af;
+                        }
                     }
                     catch { }
                 }
@@ -156,8 +170,11 @@ namespace OMPPlugins
                 Process p = Process.Start(psi);
                 p.WaitForExit();
                 string m = p.StandardOutput.ReadToEnd();
+                // A failed conversion would leave the previous song in the shared play file.
+                bool converted = p.ExitCode == 0;
                 p.Close();
                 p.Dispose();
+                if (!converted) throw new InvalidDataException("Cannot convert " + fileName);
 
                 playFileName = tmpPlayFileName;
             }

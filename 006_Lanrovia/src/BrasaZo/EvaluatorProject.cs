@@ -208,6 +208,8 @@ namespace BrasaZo
 
                             eb.Battuta = new Battuta();
                             eb.Battuta.BattutaIndex = int.Parse(list[1]);
+                            eb.Battuta.Category = (BattutaCategory)Enum.Parse(typeof(BattutaCategory), list[2]);
+                            eb.Battuta.SegmentCategory = int.Parse(list[3]);
                             
                             if (!string.IsNullOrEmpty(list[4]))
                             {
@@ -250,10 +252,12 @@ namespace BrasaZo
                 if (extension.Equals(".mp3"))
                 {
                     // Loading an mp3 opens a modal dialog, so this must run on the UI thread.
-                    FormLoadingSong songLoadingForm = new FormLoadingSong(this.songFileName);
-                    songLoadingForm.ShowDialog();
+                    using (FormLoadingSong songLoadingForm = new FormLoadingSong(this.songFileName))
+                    {
+                        songLoadingForm.ShowDialog();
 
-                    this.currentSongInfo = songLoadingForm.songInfo;
+                        this.currentSongInfo = songLoadingForm.songInfo;
+                    }
                 }
             }
         }

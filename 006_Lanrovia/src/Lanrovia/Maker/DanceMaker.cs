@@ -16,6 +16,12 @@ namespace Lanrovia.Maker
     /// </summary>
     public class DanceMaker : IDanceMaker
     {
+        /// <summary>
+        /// Chains are chosen at random; past this many attempts that fail or yield no motion,
+        /// MakeDance gives up.
+        /// </summary>
+        private const int MaxChainAttempts = 100;
+
         private List<IDanceMotion> motionList = new List<IDanceMotion>();
 
         /// <summary>
@@ -39,11 +45,13 @@ namespace Lanrovia.Maker
             MotionChainCreator mm = new MotionChainCreator(songle);
             var roopableMotions = new List<IDanceMotion>();
 
-            // Retries until the chain yields at least one motion; any exception from chain
-            // creation is swallowed and the attempt repeats, so this never returns while every
-            // attempt fails or yields nothing.
-            while (roopableMotions.Count == 0)
+            // Retries until the chain yields at least one motion, at most MaxChainAttempts times;
+            // the last attempt's exception is raised, and when no attempt yields a motion the
+            // dance is empty.
+            int attempts = 0;
+            while (roopableMotions.Count == 0 && attempts < MaxChainAttempts)
             {
+                attempts++;
                 roopableMotions.Clear();
 
                 try
@@ -81,6 +89,7 @@ namespace Lanrovia.Maker
                 catch (Exception)
                 {
                     // Try again
+                    if (attempts == MaxChainAttempts) throw;
                 }
             }
 

@@ -93,7 +93,7 @@ namespace Lanrovia.Maker
         public MotionChainElement GetClone()
         {
             // The motion and Battuta are shared with the clone, not copied.
-            return new MotionChainElement(Motion, StartTime, EndTime, LastBeatTime, RepeatCount, this.AssignBattuta);
+            return new MotionChainElement(Motion, StartTime, EndTime, LastBeatTime, RepeatCount, this.AssignBattuta) { IsLastPoseOnLastBeat = IsLastPoseOnLastBeat };
         }
 
         /// <summary>
