@@ -206,6 +206,8 @@ public class CTUtilCLRTests
             form.Show();
             Assert.Same(fgi, form.GraphicsInterface);
             Assert.NotNull(form.WindowManager);
+            // The native wizard's answer is handed on: a cancel is no acceptance.
+            using (var wizard = new CtWizard()) Assert.Equal(System.Windows.Forms.DialogResult.Cancel, wizard.ShowDialog(form));
         }
         int downs = 0, wheels = 0;
         host.MouseDown += (s, e) => downs++;
