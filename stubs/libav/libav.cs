@@ -19,7 +19,7 @@ namespace CharaminDecoder
         AV_SAMPLE_FMT_NB,
     }
 
-    internal static class Module1
+    internal static class LibAv
     {
         public static void avcodec_register_all() { }
         public static void av_register_all() { }
