@@ -157,14 +157,14 @@ namespace Torsavia.StageEditor
 			Enabled = true;
 			isUpdateLock = true;
 
-			List<ModelStringData> rmms = danceModel.ModelNames;
-			List<string> rmcs = danceModel.CopyRights;
+			List<ModelStringData> modelNames = danceModel.ModelNames;
+			List<string> copyRights = danceModel.CopyRights;
 
-			tbNameJp.Text = ModelStringData.GetText(MchaLanguageID.Japanese, rmms);
-			tbNameEn.Text = ModelStringData.GetText(MchaLanguageID.English, rmms);
+			tbNameJp.Text = ModelStringData.GetText(MchaLanguageID.Japanese, modelNames);
+			tbNameEn.Text = ModelStringData.GetText(MchaLanguageID.English, modelNames);
 			lbCopyRights.Items.Clear();
 			lbCopyRights.BeginUpdate();
-			foreach (string r in rmcs)
+			foreach (string r in copyRights)
 			{
 				lbCopyRights.Items.Add(r);
 			}
@@ -473,7 +473,7 @@ namespace Torsavia.StageEditor
 			this.clbMotion.TabIndex = 0;
 			this.clbMotion.TabTitle = "库";
 			this.clbMotion.ViewType = CmLibraryControlViewType.LargeIcon;
-			this.clbMotion.SelectedIndexChaged += new System.EventHandler(this.clMotion_SelectedIndexChaged);
+			this.clbMotion.SelectedIndexChaged += new System.EventHandler(this.clbMotion_SelectedIndexChaged);
 			// 
 			// bPoseClear
 			// 
@@ -551,7 +551,7 @@ namespace Torsavia.StageEditor
 			
 		private IDanceMotionLeaf currentDanceMotion = null;
 
-		private void clMotion_SelectedIndexChaged(object sender, EventArgs e)
+		private void clbMotion_SelectedIndexChaged(object sender, EventArgs e)
 		{
 			// An empty selection keeps the last chosen motion.
 			if (clbMotion.SelectedElement != null)
@@ -559,7 +559,7 @@ namespace Torsavia.StageEditor
 				CsLibraryMotion clm = clbMotion.SelectedElement as CsLibraryMotion;
 				if (clm != null)
 				{
-					currentDanceMotion = (clbMotion.SelectedElement as CsLibraryMotion).Leaf;
+					currentDanceMotion = clm.Leaf;
 				}
 			}
 		}
@@ -574,11 +574,9 @@ namespace Torsavia.StageEditor
 			if (isUpdateLock) return;
 			using (FormEditCopyRight fec = new FormEditCopyRight())
 			{
-				DialogResult dr = fec.ShowDialog(this);
-				if (dr == DialogResult.OK)
+				if (fec.ShowDialog(this) == DialogResult.OK)
 				{
-					string cr = fec.Copyright;
-					lbCopyRights.Items.Add(cr);
+					lbCopyRights.Items.Add(fec.Copyright);
 					updateModelCopyrights();
 				}
 			}
@@ -666,10 +664,9 @@ namespace Torsavia.StageEditor
 		private void tbNameJp_TextChanged(object sender, EventArgs e)
 		{
 			if (isUpdateLock) return;
-			ModelStringData s = null;
 			// Updates the existing Japanese entry or adds one, so this handler never creates a
 			// second entry for the same language.
-			s = danceModel.ModelNames.Find(delegate(ModelStringData msd) { return msd.LanguageID == MchaLanguageID.Japanese; });
+			ModelStringData s = danceModel.ModelNames.Find(delegate(ModelStringData msd) { return msd.LanguageID == MchaLanguageID.Japanese; });
 			if (s != null)
 			{
 				s.Text = tbNameJp.Text;
@@ -683,8 +680,7 @@ namespace Torsavia.StageEditor
 		private void tbNameEn_TextChanged(object sender, EventArgs e)
 		{
 			if (isUpdateLock) return;
-			ModelStringData s = null;
-			s = danceModel.ModelNames.Find(delegate(ModelStringData msd) { return msd.LanguageID == MchaLanguageID.English; });
+			ModelStringData s = danceModel.ModelNames.Find(delegate(ModelStringData msd) { return msd.LanguageID == MchaLanguageID.English; });
 			if (s != null)
 			{
 				s.Text = tbNameEn.Text;

@@ -72,8 +72,7 @@ namespace Torsavia.StageEditor {
         ListBox box = sender as ListBox;
         StageBackGround bg = box.Items[e.Index] as StageBackGround;
         e.DrawBackground();
-        string fileName = bg.FileName;
-        e.Graphics.DrawString(fileName, e.Font, Brushes.Black, e.Bounds);
+        e.Graphics.DrawString(bg.FileName, e.Font, Brushes.Black, e.Bounds);
       }
       e.DrawFocusRectangle();
     }

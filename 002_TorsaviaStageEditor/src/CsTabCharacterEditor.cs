@@ -155,15 +155,13 @@ namespace Torsavia.StageEditor
 		/// </summary>
 		void exportDMcha_Click(object sender, EventArgs e)
 		{
-			CsAsyncTask task = null;
-
 			SaveFileDialog sfDlg = new SaveFileDialog();
 			sfDlg.Filter = "dMcha|*.dmcha";
 			sfDlg.Title = LanroviaUIResourceManager.GetText("保存");
 			sfDlg.InitialDirectory = this.SuggestedSaveFileFolder;
 			if (sfDlg.ShowDialog(tabOwner.Control) == DialogResult.OK)
 			{
-				if (task == null) task = new CsAsyncTask((CsAsyncTask.DoTask)delegate(FormAsyncTask form)
+				CsAsyncTask task = new CsAsyncTask(delegate(FormAsyncTask form)
 				{
 					form.ProgressMessage = "保存中...";
 
@@ -187,7 +185,6 @@ namespace Torsavia.StageEditor
 					}
 					// The warning list is shown on the UI thread after both files are closed.
 					tabOwner.Control.BeginInvoke(new EventHandler(showErrrorDialog));
-					return;
 				});
 				// Set on the UI thread before the task starts, so no frame is being drawn while the
 				// model is written. WmRender skips frames while it is true; showErrrorDialog clears
@@ -215,7 +212,7 @@ namespace Torsavia.StageEditor
 
 			picVBorder.BackColor = Color.DimGray;
 			picVBorder.Orient = CharaminStudio.BorderOrient.Vertical;
-			picVBorder.BoederValueChanged += new EventHandler(picHBorder_BoederValueChanged);
+			picVBorder.BoederValueChanged += new EventHandler(picVBorder_BoederValueChanged);
 			picVBorder.BorderValue = 0.7f;
 
 			// The camera follows the bone "Chest2" with its height held fixed; the same camCtrl is
@@ -316,7 +313,7 @@ namespace Torsavia.StageEditor
 		public void PasteObject()
 		{
 		}
-		void picHBorder_BoederValueChanged(object sender, EventArgs e)
+		void picVBorder_BoederValueChanged(object sender, EventArgs e)
 		{
 			resize(currentRectangle);
 		}
@@ -341,8 +338,7 @@ namespace Torsavia.StageEditor
 					clientSize.Right-picVBorder.Right,
 					clientSize.Height);
 
-			float aspect = (float)tabOwner.WmControl.Width / (float)tabOwner.WmControl.Height;
-			camCtrl.Aspect = aspect;
+			camCtrl.Aspect = (float)tabOwner.WmControl.Width / tabOwner.WmControl.Height;
 
 		}
 		public void SaveFile(string fileName)
@@ -368,7 +364,7 @@ namespace Torsavia.StageEditor
 			}
 			tabOwner.Control.BeginInvoke(new EventHandler(showErrrorDialog));
 		}
-		void showErrrorDialog(object osender, EventArgs e)
+		void showErrrorDialog(object sender, EventArgs e)
 		{
 			StringWriter sw = new StringWriter();
 			List<string> errors = danceModel.WriteErrors;

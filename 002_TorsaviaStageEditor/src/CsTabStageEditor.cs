@@ -128,7 +128,7 @@ namespace Torsavia.StageEditor
 
 			picVBorder.BackColor = Color.DimGray;
 			picVBorder.Orient = CharaminStudio.BorderOrient.Vertical;
-			picVBorder.BoederValueChanged += new EventHandler(picHBorder_BoederValueChanged);
+			picVBorder.BoederValueChanged += new EventHandler(picVBorder_BoederValueChanged);
 			// Setting the value raises BoederValueChanged, which calls resize with
 			// currentRectangle, still an empty rectangle at this point.
 			picVBorder.BorderValue = 0.7f;
@@ -226,13 +226,13 @@ namespace Torsavia.StageEditor
 		public void OnWmMouseWheel(MouseEventArgs e)
 		{
 			// One standard wheel notch (delta 120) zooms by 2 steps.
-			camCtrl.Zoom((float)e.Delta / 60.0f);
+			camCtrl.Zoom(e.Delta / 60.0f);
 		}
 
 		public void PasteObject()
 		{
 		}
-		void picHBorder_BoederValueChanged(object sender, EventArgs e)
+		void picVBorder_BoederValueChanged(object sender, EventArgs e)
 		{
 			resize(currentRectangle);
 		}
@@ -260,8 +260,7 @@ namespace Torsavia.StageEditor
 					clientSize.Height);
 
 			// A height of 0 makes the aspect infinite or NaN.
-			float aspect = (float)tabOwner.WmControl.Width / (float)tabOwner.WmControl.Height;
-			camCtrl.Aspect = aspect;
+			camCtrl.Aspect = (float)tabOwner.WmControl.Width / tabOwner.WmControl.Height;
 
 		}
 		public void SaveFile(string fileName)
