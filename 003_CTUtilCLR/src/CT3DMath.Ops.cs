@@ -28,7 +28,7 @@ namespace CTUtilCLR
     {
         public void CopyFrom(CtMatrix4x4 m)
         {
-            Module1.CT_M4x4_Copy(mat, m.mat);
+            CoffeeTimeLib.CT_M4x4_Copy(mat, m.mat);
         }
 
         /// <summary>

@@ -20,13 +20,10 @@ namespace CTUtilCLR
             y = p.Y;
         }
         public CtVector2D(float _x, float _y) { x = _x; y = _y; }
-        /// <summary>
-        /// Reads two floats from a native vector laid out as x at byte 0 and y at byte 4.
-        /// </summary>
         unsafe internal CtVector2D(CT_Vector2_c* v)
         {
-            x = *(float*)v;
-            y = *(float*)((byte*)v + 4);
+            x = v->x;
+            y = v->y;
         }
 
         // propaty
@@ -174,21 +171,17 @@ namespace CTUtilCLR
                         i4 = 0;
 
                     float t, s;
-                    CtVector2D v1 = list1[i4];
-                    CtVector2D v2 = list1[i3];
-                    CtVector2D v3 = list0[i2];
                     // Both parameters must be in [0, 1], so the crossing lies on both segments,
                     // ends included.
-                    if (IsIntersectionLine(list0[i], v3, v2, v1, out t, out s) &&
+                    if (IsIntersectionLine(list0[i], list0[i2], list1[i3], list1[i4], out t, out s) &&
                         0.0f <= t && t <= 1.0f &&
                         0.0f <= s && s <= 1.0f)
                     {
                         // 交差した
                         outIndex0 = i;
                         outIndex1 = i3;
-                        CtVector2D v4 = list0[i2];
                         // The crossing point is taken along the list0 segment using t.
-                        point = Lerp(list0[i], v4, t);
+                        point = Lerp(list0[i], list0[i2], t);
 
                         isInter = true;
                         // Leaves only the inner loop, so later list0 segments are still tested and
@@ -230,9 +223,9 @@ namespace CTUtilCLR
         public CtVector3D(System.Drawing.Color color)
         {
             // Channels map to 0..1. Example: R 255 gives x = 1.0 and R 51 gives x = 0.2.
-            x = (float)color.R / 255.0f;
-            y = (float)color.G / 255.0f;
-            z = (float)color.B / 255.0f;
+            x = color.R / 255.0f;
+            y = color.G / 255.0f;
+            z = color.B / 255.0f;
         }
         public CtVector3D(float[] v3)
         {
@@ -245,20 +238,17 @@ namespace CTUtilCLR
         {
             x = _x; y = _y; z = _z;
         }
-        /// <summary>
-        /// The native vector is laid out as x, y, z at byte offsets 0, 4 and 8.
-        /// </summary>
         unsafe internal CtVector3D(CT_Vector3_c* v)
         {
-            x = *(float*)v;
-            y = *(float*)((byte*)v + 4);
-            z = *(float*)((byte*)v + 8);
+            x = v->x;
+            y = v->y;
+            z = v->z;
         }
         unsafe internal void WriteToCT_Vector(CT_Vector3_c* ctV)
         {
-            *(float*)ctV = x;
-            *(float*)((byte*)ctV + 4) = y;
-            *(float*)((byte*)ctV + 8) = z;
+            ctV->x = x;
+            ctV->y = y;
+            ctV->z = z;
         }
 
 
@@ -522,7 +512,7 @@ namespace CTUtilCLR
         /// </summary>
         public float Length
         {
-            get { return Module1.sqrtf((float)x * (float)x + (float)y * (float)y + (float)z * (float)z + (float)w * (float)w); }
+            get { return CoffeeTimeLib.sqrtf(x * x + y * y + z * z + w * w); }
         }
 
         /// <summary>
@@ -564,12 +554,8 @@ namespace CTUtilCLR
         // Constructer
         unsafe internal CtRay(CT_Ray_c* ray)
         {
-            // The native ray holds position at bytes 0-11 and direction at bytes 12-23.
-            Position = new CtVector3D(*(float*)ray, *((float*)ray + 1), *((float*)ray + 2));
-            Direction = new CtVector3D(
-                *(float*)((byte*)ray + 12),
-                *(float*)((byte*)ray + 16),
-                *(float*)((byte*)ray + 20));
+            Position = new CtVector3D(&ray->position);
+            Direction = new CtVector3D(&ray->direction);
         }
         public CtRay(CtVector3D pos, CtVector3D dir) { Position = pos; Direction = dir; }
         /// <summary>
@@ -639,8 +625,8 @@ namespace CTUtilCLR
         /// </summary>
         public CtMatrix4x4(CtMatrix4x4 baseMat)
         {
-            mat = (CT_Matrix4x4_c*)Module1.malloc(64u);
-            Module1.CT_M4x4_Copy(mat, baseMat.mat);
+            mat = (CT_Matrix4x4_c*)CoffeeTimeLib.malloc(64u);
+            CoffeeTimeLib.CT_M4x4_Copy(mat, baseMat.mat);
         }
         /// <summary>
         /// The native block is left uninitialised; fill it with CopyFrom or a native setup call
@@ -648,7 +634,7 @@ namespace CTUtilCLR
         /// </summary>
         public CtMatrix4x4()
         {
-            mat = (CT_Matrix4x4_c*)Module1.malloc(64u);
+            mat = (CT_Matrix4x4_c*)CoffeeTimeLib.malloc(64u);
         }
         // Constructer
         internal CtMatrix4x4(CT_Matrix4x4_c* m)
@@ -682,7 +668,7 @@ namespace CTUtilCLR
             if (mat != null)
             {
                 // アンマネージ リソースの解放
-                Module1.free((void*)mat);
+                CoffeeTimeLib.free(mat);
                 // Nulling the pointer makes a repeated Dispose do nothing.
                 mat = null;
             }
@@ -692,7 +678,7 @@ namespace CTUtilCLR
             if (mat != null)
             {
                 // アンマネージ リソースの解放
-                Module1.free((void*)mat);
+                CoffeeTimeLib.free(mat);
                 mat = null;
             }
         }
@@ -754,7 +740,7 @@ namespace CTUtilCLR
         /// </summary>
         unsafe public void Transpose()
         {
-            Module1.CT_M4x4_Transpose(mat);
+            CoffeeTimeLib.CT_M4x4_Transpose(mat);
         }
 
         #region 演算子オーバーロードによる演算
@@ -768,7 +754,7 @@ namespace CTUtilCLR
         }
         public CtMatrix4x4 MulTo(CtMatrix4x4 m1)
         {
-            Module1.CT_M4x4_MulTo(mat, m1.mat);
+            CoffeeTimeLib.CT_M4x4_MulTo(mat, m1.mat);
             // Changes this matrix in place and returns it, so calls can be chained.
             return this;
         }
@@ -780,25 +766,25 @@ namespace CTUtilCLR
             // The temporary matrix is not disposed, so its native memory is released only by its
             // finalizer.
             CtMatrix4x4 m = Translate(v);
-            Module1.CT_M4x4_MulFromLeft(m.mat, this.mat);
+            CoffeeTimeLib.CT_M4x4_MulFromLeft(m.mat, this.mat);
             return this;
         }
         public CtMatrix4x4 TranslateFromRight(CtVector3D v)
         {
             CtMatrix4x4 m = Translate(v);
-            Module1.CT_M4x4_MulTo(mat, m.mat);
+            CoffeeTimeLib.CT_M4x4_MulTo(mat, m.mat);
             return this;
         }
         public CtMatrix4x4 ScaleFromLeft(float x, float y, float z)
         {
             CtMatrix4x4 m = Scale(x, y, z);
-            Module1.CT_M4x4_MulFromLeft(m.mat, this.mat);
+            CoffeeTimeLib.CT_M4x4_MulFromLeft(m.mat, this.mat);
             return this;
         }
         public CtMatrix4x4 ScaleFromRight(float x, float y, float z)
         {
             CtMatrix4x4 m = Scale(x, y, z);
-            Module1.CT_M4x4_MulTo(mat, m.mat);
+            CoffeeTimeLib.CT_M4x4_MulTo(mat, m.mat);
             return this;
         }
         /// <summary>
@@ -807,7 +793,7 @@ namespace CTUtilCLR
         public CtMatrix4x4 RotateFromLeft(CtVector3D ax, double radtheta)
         {
             CtMatrix4x4 m = Rotate(ax, radtheta);
-            Module1.CT_M4x4_MulFromLeft(m.mat, this.mat);
+            CoffeeTimeLib.CT_M4x4_MulFromLeft(m.mat, this.mat);
             return this;
         }
         /// <summary>
@@ -819,7 +805,7 @@ namespace CTUtilCLR
         public CtMatrix4x4 RotateFromRight(CtVector3D ax, double radtheta)
         {
             CtMatrix4x4 m = Rotate(ax, radtheta);
-            Module1.CT_M4x4_MulTo(mat, m.mat);
+            CoffeeTimeLib.CT_M4x4_MulTo(mat, m.mat);
             return this;
         }
         #endregion
@@ -832,10 +818,9 @@ namespace CTUtilCLR
         {
 
             // The result takes ownership of the new native block.
-            var m3 = (CT_Matrix4x4_c*)Module1.malloc(64u);
-            Module1.CT_M4x4_Mul_M4xM4(m3, m1.Matrix, m2.Matrix);
-            CtMatrix4x4 result = new CtMatrix4x4(m3);
-            return result;
+            var m3 = (CT_Matrix4x4_c*)CoffeeTimeLib.malloc(64u);
+            CoffeeTimeLib.CT_M4x4_Mul_M4xM4(m3, m1.Matrix, m2.Matrix);
+            return new CtMatrix4x4(m3);
         }
         /// <summary>
         /// 現在の行列の逆行列を求める。行列の状態によって求められない場合が有る。
@@ -844,16 +829,15 @@ namespace CTUtilCLR
         {
             // Returns the native result, and the matrix is changed in place. Per the summary, some
             // matrices have no inverse.
-            return Module1.CT_M4x4_Inverse(m.Matrix);
+            return CoffeeTimeLib.CT_M4x4_Inverse(m.Matrix);
         }
         /// <summary>
         /// 単位行列の作成
         /// </summary>
         unsafe public static CtMatrix4x4 UnitMatrix()
         {
-            CtMatrix4x4 result = null;
-            result = new CtMatrix4x4();
-            Module1.CT_M4x4_UnitMatrix(result.Matrix);
+            CtMatrix4x4 result = new CtMatrix4x4();
+            CoffeeTimeLib.CT_M4x4_UnitMatrix(result.Matrix);
             return result;
         }
         /// <summary>
@@ -861,16 +845,14 @@ namespace CTUtilCLR
         /// </summary>
         unsafe public static CtMatrix4x4 Translate(CtVector3D v)
         {
-            CtMatrix4x4 result = null;
-            result = new CtMatrix4x4();
-            Module1.CT_M4x4_Translate(result.Matrix, v.X, v.Y, v.Z);
+            CtMatrix4x4 result = new CtMatrix4x4();
+            CoffeeTimeLib.CT_M4x4_Translate(result.Matrix, v.X, v.Y, v.Z);
             return result;
         }
         unsafe public static CtMatrix4x4 Translate(float x, float y, float z)
         {
-            CtMatrix4x4 result = null;
-            result = new CtMatrix4x4();
-            Module1.CT_M4x4_Translate(result.Matrix, x, y, z);
+            CtMatrix4x4 result = new CtMatrix4x4();
+            CoffeeTimeLib.CT_M4x4_Translate(result.Matrix, x, y, z);
             return result;
         }
         /// <summary>
@@ -878,9 +860,8 @@ namespace CTUtilCLR
         /// </summary>
         unsafe public static CtMatrix4x4 Scale(float x, float y, float z)
         {
-            CtMatrix4x4 result = null;
-            result = new CtMatrix4x4();
-            Module1.CT_M4x4_Scale(result.Matrix, x, y, z);
+            CtMatrix4x4 result = new CtMatrix4x4();
+            CoffeeTimeLib.CT_M4x4_Scale(result.Matrix, x, y, z);
             return result;
         }
         /// <summary>
@@ -889,9 +870,8 @@ namespace CTUtilCLR
         unsafe public static CtMatrix4x4 Perspective(double field, float aspect, float znear, float zfar)
         {
 
-            CtMatrix4x4 result = null;
-            result = new CtMatrix4x4();
-            Module1.CT_M4x4_Perspective(result.Matrix, field, aspect, znear, zfar);
+            CtMatrix4x4 result = new CtMatrix4x4();
+            CoffeeTimeLib.CT_M4x4_Perspective(result.Matrix, field, aspect, znear, zfar);
             return result;
         }
         #endregion

@@ -65,11 +65,9 @@ namespace CTUtilCLR
         /// </summary>
         override protected void OnPaint(PaintEventArgs pe)
         {
-            Graphics g = null;
             if (glInited == false)
             {
-                g = pe.Graphics;
-                g.DrawString("CT WindowManager Canvas\r\nPlease call 'WMCanvasInit()'", Font, Brushes.Blue, 10, 10);
+                pe.Graphics.DrawString("CT WindowManager Canvas\r\nPlease call 'WMCanvasInit()'", Font, Brushes.Blue, 10, 10);
                 return;
             }
 

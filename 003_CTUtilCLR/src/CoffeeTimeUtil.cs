@@ -7,12 +7,12 @@ namespace CTUtilCLR
         /// </summary>
         public unsafe static void Initialize()
         {
-            Module1.CT_InitCoffeeTimeLib(null);
+            CoffeeTimeLib.CT_InitCoffeeTimeLib(null);
         }
 
         public static void Exit()
         {
-            Module1.CT_ExitCoffeeTimeLib();
+            CoffeeTimeLib.CT_ExitCoffeeTimeLib();
         }
     }
 }

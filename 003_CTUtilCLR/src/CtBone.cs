@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 
 namespace CTUtilCLR {
 	/// <summary>
@@ -21,9 +20,9 @@ namespace CTUtilCLR {
 		internal unsafe CtBone( CT_Bone_c *b ) {
 			init();
 			Name = new string( b->name );
-			Module1.CT_M4x4_Copy( OffsetMatrix.mat, &b->offsetMatrix );
-			Module1.CT_M4x4_Copy( InitMatrix.mat, &b->initMatrix );
-			Module1.CT_M4x4_Copy( TransformMatrix.mat, &b->transformMatrix );
+			CoffeeTimeLib.CT_M4x4_Copy( OffsetMatrix.mat, &b->offsetMatrix );
+			CoffeeTimeLib.CT_M4x4_Copy( InitMatrix.mat, &b->initMatrix );
+			CoffeeTimeLib.CT_M4x4_Copy( TransformMatrix.mat, &b->transformMatrix );
 			MatrixIndex = b->matrixIndex;
 			Attribute = b->attribute;
 		}
@@ -146,7 +145,7 @@ namespace CTUtilCLR {
 		/// Releses the resources used by the Object.
 		/// </summary>
 		#region Dispose
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)]  bool disposing) {
+		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				// Release any managed resource.
 				deleteBone();

@@ -7,7 +7,7 @@ namespace CTUtilCLR {
 		/// constructor.
 		/// </summary>
 		public unsafe CtCameraController( CtVector3D pos, CtVector3D target, CtVector3D up, double fovRad, float aspect, float znear, float zfar ) {
-			cameraCtrl = (CT_CameraController*)Module1.malloc( (uint)sizeof( CT_CameraController ) );
+			cameraCtrl = (CT_CameraController*)CoffeeTimeLib.malloc( (uint)sizeof( CT_CameraController ) );
 			CameraPosition = pos;
 			CameraTarget = target;
 			CameraUp = up;
@@ -87,7 +87,7 @@ namespace CTUtilCLR {
 
 		unsafe void delete() {
 			if( cameraCtrl != null ) {
-				Module1.free( cameraCtrl );
+				CoffeeTimeLib.free( cameraCtrl );
 				cameraCtrl = null;
 			}
 		}

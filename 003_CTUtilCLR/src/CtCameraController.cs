@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Runtime.InteropServices;
 
 namespace CTUtilCLR {
 	/// <summary>
@@ -34,7 +33,7 @@ namespace CTUtilCLR {
 		public void Rotate( Point currentPos, Point lastPos, SizeF size ) {
 			// The pixel points are widened to floats and passed to the vector overload with the
 			// screen size.
-			Rotate( new CtVector2D((PointF)currentPos), new CtVector2D((PointF)lastPos), size );
+			Rotate( new CtVector2D(currentPos), new CtVector2D(lastPos), size );
 		}
 		
 		public unsafe void Zoom(float z) {
@@ -48,7 +47,7 @@ namespace CTUtilCLR {
 		/// <param name="size">screen size.</param>
 		/// </summary>
 		public void Trancelate( Point currentPos, Point lastPos, SizeF size ) {
-			Trancelate( new CtVector2D((PointF)currentPos), new CtVector2D((PointF)lastPos), size );
+			Trancelate( new CtVector2D(currentPos), new CtVector2D(lastPos), size );
 		}
 
 		/// <summary>
@@ -67,8 +66,7 @@ namespace CTUtilCLR {
 		public unsafe CtCameraController Clone() {
 			// The clone gets a new native controller built from the current parameters, and the
 			// caller must dispose it separately.
-			CtCameraController ret = new CtCameraController( CameraPosition, CameraTarget, CameraUp, FieldOfView, Aspect, NativeMethods.ct_camCtrl_nearClip( cameraCtrl ), NativeMethods.ct_camCtrl_farClip( cameraCtrl ) );
-			return ret;
+			return new CtCameraController( CameraPosition, CameraTarget, CameraUp, FieldOfView, Aspect, NativeMethods.ct_camCtrl_nearClip( cameraCtrl ), NativeMethods.ct_camCtrl_farClip( cameraCtrl ) );
 		}
 		
 		#region Dispose
@@ -76,7 +74,7 @@ namespace CTUtilCLR {
 		/// destructor.
 		/// don't call. maybe called in garbaged collection.
 		/// </summary>
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)]  bool disposing) {
+		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				// Release any managed resource.
 				delete();

@@ -35,7 +35,7 @@ namespace CTUtilCLR
         unsafe public int DataSize
         {
             // Reads the size from the native FFT object, so it must not be read after Dispose.
-            get { return Module1.rx(fft); }
+            get { return CoffeeTimeLib.rx(fft); }
         }
 
         protected virtual void Dispose(bool disposing)

@@ -138,7 +138,7 @@ namespace CTUtilCLR
         {
             if (fft != null)
             {
-                Module1.free(fft);
+                CoffeeTimeLib.free(fft);
                 fft = null;
             }
             GeneralFuncs.free(outRe);

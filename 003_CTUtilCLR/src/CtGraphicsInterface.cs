@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace CTUtilCLR
@@ -150,7 +149,7 @@ namespace CTUtilCLR
         /// <summary>
         /// Convenience overload that always passes false as the fourth argument.
         /// </summary>
-        unsafe public void Clear(Color color, [MarshalAs(UnmanagedType.U1)]bool target, [MarshalAs(UnmanagedType.U1)]bool depth)
+        unsafe public void Clear(Color color, bool target, bool depth)
         {
             Clear(color, target, depth, false);
         }
@@ -189,8 +188,7 @@ namespace CTUtilCLR
 
         public CtTexture CreateRenderTarget(Size size)
         {
-            CtTexture ret = CreateRenderTarget(size, true);
-            return ret;
+            return CreateRenderTarget(size, true);
         }
 
         /// <summary>
@@ -297,8 +295,7 @@ namespace CTUtilCLR
             // Texture IDs come from the process-wide singleton manager and are keyed by both the
             // graphics interface and the texture.
             CT_TextureManager* mgr = ct_texturemgr_go_singleton();
-            int id = (int)ct_texturemgr_get_texid(mgr, gi.ct_GraphicsInterface, texture.ct_Texture);
-            return id;
+            return (int)ct_texturemgr_get_texid(mgr, gi.ct_GraphicsInterface, texture.ct_Texture);
         }
 
         // テクスチャを開放する

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Runtime.InteropServices;
 
 namespace CTUtilCLR {
 	/// <summary>
@@ -41,26 +40,23 @@ namespace CTUtilCLR {
 		{
 			// Native channels are scaled from 0..1 to 0..255 and truncated, e.g. 0.5 becomes 127.
 			// A channel outside 0..1 makes Color.FromArgb throw.
-			Color c = Color.FromArgb(
+			Diffuse = Color.FromArgb(
 				(int)(mat->diffuse.a * 255.0),
 				(int)(mat->diffuse.r * 255.0),
 				(int)(mat->diffuse.g * 255.0),
 				(int)(mat->diffuse.b * 255.0));
-			Diffuse = c;
 
-			Color a = Color.FromArgb(
+			Ambient = Color.FromArgb(
 				(int)(mat->ambient.a * 255.0),
 				(int)(mat->ambient.r * 255.0),
 				(int)(mat->ambient.g * 255.0),
 				(int)(mat->ambient.b * 255.0));
-			Ambient = a;
 
-			Color s = Color.FromArgb(
+			Specular = Color.FromArgb(
 				(int)(mat->specular.a * 255.0),
 				(int)(mat->specular.r * 255.0),
 				(int)(mat->specular.g * 255.0),
 				(int)(mat->specular.b * 255.0));
-			Specular = s;
 			// Specular and its power are set only here, so materials built by the public
 			// constructors keep an empty specular color and a power of zero.
 			SpecularPower = mat->specularPower;
@@ -152,7 +148,7 @@ namespace CTUtilCLR {
 		/// <summary>
 		/// Releses the resources used by the Object.
 		/// </summary>
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)]  bool disposing) {
+		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				// Release any managed resource.
 				delete();

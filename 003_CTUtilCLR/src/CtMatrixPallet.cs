@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 
 namespace CTUtilCLR {
 	/// <summary>
@@ -56,7 +55,7 @@ namespace CTUtilCLR {
 		/// Releses the resources used by the Object.
 		/// </summary>
 		#region Dispose
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)]  bool disposing) {
+		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				// Release any managed resource.
 				deletePallet();
@@ -83,11 +82,9 @@ namespace CTUtilCLR {
 		/// <param name="tranceformedNormals">output transformed vertexes normals.</param>
 		/// </summary>
 		public void UpdateSoftwareBlendMesh( CtVertex[] vertex, ref CtVector3D[] tranceformedPositions, ref CtVector3D[] tranceformedNormals ) {
-			CtMatrix4x4 mat = null;
 			int maxc = vertex.Length;
 
-			// new
-			mat = new CtMatrix4x4();
+			CtMatrix4x4 mat = new CtMatrix4x4();
 
 			// Without offset matrices no output is written, and callers keep their previous
 			// buffers.
@@ -151,8 +148,7 @@ namespace CTUtilCLR {
 		/// get bone by index.
 		/// </summary>
 		public CtBone GetBone( int index ) {
-			CtBone ret = bones[index];
-			return ret;
+			return bones[index];
 		}
 		
 		#region << variables >>

@@ -58,13 +58,10 @@ namespace CTUtilCLR {
 		/// <param name="diffuce">diffuce color.</param>
 		/// <param name="ambient">ambient color.</param>
 		public static CtMeshContainer CreateBox(float w, float h, float d, Color diffuce, Color ambient) {
-			CtMeshContainer ret = null;
-			CtMaterial mat = null;
+			CtMeshContainer ret = new CtMeshContainer();
+			ret.Meshes.Add( CtBufferedVerticesMesh.CreateBox( w, h, d ) );
 
-			ret = new CtMeshContainer();
-			ret.Meshes.Add( (CtMeshBase)CtBufferedVerticesMesh.CreateBox( w, h, d ) );
-
-			mat = new CtMaterial( diffuce, ambient );
+			CtMaterial mat = new CtMaterial( diffuce, ambient );
 			ret.Materials.Add( mat );
 			// 後ろは見えない
 			mat.Culling = CtMaterialCulling.Back;
@@ -81,13 +78,10 @@ namespace CTUtilCLR {
 		/// <param name="diffuce">diffuce color.</param>
 		/// <param name="ambient">ambient color.</param>
 		public static CtMeshContainer CreateSphere(float radius, int stack, int slice, Color diffuce, Color ambient) {
-			CtMeshContainer ret = null;
-			CtMaterial mat = null;
+			CtMeshContainer ret = new CtMeshContainer();
+			ret.Meshes.Add( CtBufferedVerticesMesh.CreateSphere( radius, stack, slice ) );
 
-			ret = new CtMeshContainer();
-			ret.Meshes.Add( (CtMeshBase)CtBufferedVerticesMesh.CreateSphere( radius, stack, slice ) );
-
-			mat = new CtMaterial( diffuce, ambient );
+			CtMaterial mat = new CtMaterial( diffuce, ambient );
 			ret.Materials.Add( mat );
 			// 後ろは見えない
 			mat.Culling = CtMaterialCulling.Back;

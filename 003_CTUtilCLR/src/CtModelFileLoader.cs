@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 
 namespace CTUtilCLR {
 	/// <summary>
@@ -43,7 +42,7 @@ namespace CTUtilCLR {
 		/// <summary>
 		/// Releses the resources used by the Object.
 		/// </summary>
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)]  bool disposing) {
+		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
 				// Release any managed resource.
 				delete();

@@ -29,27 +29,19 @@ namespace CTUtilCLR
         /// </summary>
         unsafe internal void onMouseDown(CT_MouseEventArgs* args)
         {
-            MouseEventArgs marg = null;
-            marg = getArgs(args);
-            raise_MouseDown(this, marg);            
+            raise_MouseDown(this, getArgs(args));
         }
         unsafe internal void onMouseUp(CT_MouseEventArgs* args)
         {
-            MouseEventArgs marg=null;
-            marg = getArgs(args);
-            raise_MouseUp(this, marg);            
+            raise_MouseUp(this, getArgs(args));
         }
         unsafe internal void onMouseMove(CT_MouseEventArgs* args)
         {
-            MouseEventArgs marg = null;
-            marg = getArgs(args);
-            raise_MouseMove(this, marg);            
+            raise_MouseMove(this, getArgs(args));
         }
         unsafe internal void onMouseWheel(CT_MouseEventArgs* args)
         {
-            MouseEventArgs marg = null;
-            marg = getArgs(args);
-            raise_MouseWheel(this, marg);            
+            raise_MouseWheel(this, getArgs(args));
         }
 
         /// <summary>
@@ -63,9 +55,7 @@ namespace CTUtilCLR
             if (args->rightButton != 0) buttonInfo |= (int)MouseButtons.Right;
             if (args->middleButton != 0) buttonInfo |= (int)MouseButtons.Middle;
 
-            MouseEventArgs ret;
-            ret = new MouseEventArgs((MouseButtons)buttonInfo, 1, (int)args->x, (int)args->y, (int)args->z);
-            return ret;
+            return new MouseEventArgs((MouseButtons)buttonInfo, 1, (int)args->x, (int)args->y, (int)args->z);
         }
 
         unsafe protected virtual void Dispose(bool disposing)

@@ -101,13 +101,11 @@ namespace CTUtilCLR
             {
                 // ClientSize is converted to SizeF, so a 640x480 client area becomes 640.0 by
                 // 480.0.
-                SizeF size = ClientSize;
-                gi.SetCanvasSize(size);
+                gi.SetCanvasSize(ClientSize);
             }
             if (wm != null)
             {
-                SizeF size = ClientSize;
-                wm.SetWindowManagerSize(size);
+                wm.SetWindowManagerSize(ClientSize);
             }
  	        base.OnResize(e);
         }
@@ -128,8 +126,7 @@ namespace CTUtilCLR
         public CtGraphicsInterface CreateGraphicsInterface()
         {
             // The parameterless overload always passes 10 as the DirectX version.
-            CtGraphicsInterface gi = CreateGraphicsInterface(10);
-            return gi;
+            return CreateGraphicsInterface(10);
         }
         public CtGraphicsInterface CreateGraphicsInterface(int dxVersion)
         {
@@ -143,13 +140,11 @@ namespace CTUtilCLR
             // Resize the canvas
             if (gi != null)
             {
-                SizeF size = ClientSize;
-                gi.SetCanvasSize(size);
+                gi.SetCanvasSize(ClientSize);
             }
             if (wm != null)
             {
-                SizeF size = ClientSize;
-                wm.SetWindowManagerSize(size);
+                wm.SetWindowManagerSize(ClientSize);
             }
 
             // Set after creation so the placeholder background is still painted before any

@@ -82,8 +82,7 @@ namespace CTUtilCLR
         {
             if (gi != null)
             {
-                SizeF size = this.ClientSize;
-                gi.SetCanvasSize(size);
+                gi.SetCanvasSize(this.ClientSize);
             }
             if (wm != null)
             {
@@ -129,14 +128,13 @@ namespace CTUtilCLR
         {
             // The window manager is built on this gi, so the two are created together. Calling
             // this again replaces both without disposing the old ones.
-            this.gi = new CtGraphicsInterface((Control)this);
+            this.gi = new CtGraphicsInterface(this);
             this.wm = new CtWindowManager(this.gi);
 
             base.OnCreateControl();
             if (gi != null)
             {
-                SizeF size = this.ClientSize;
-                gi.SetCanvasSize(size);
+                gi.SetCanvasSize(this.ClientSize);
             }
             if (wm != null)
             {

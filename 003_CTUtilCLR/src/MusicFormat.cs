@@ -3,7 +3,7 @@ using System;
 namespace CTUtilCLR
 {
     /// <summary>
-    /// Owns a native format block released through Module1.free; Dispose and the finalizer both
+    /// Owns a native format block released through CoffeeTimeLib.free; Dispose and the finalizer both
     /// free it and null the pointer, so a second call does nothing.
     /// </summary>
     public class MusicFormat : IDisposable
@@ -27,7 +27,7 @@ namespace CTUtilCLR
                 if (format != null)
                 {
                     // アンマネージ リソースの解放
-                    Module1.free((void*)format);
+                    CoffeeTimeLib.free(format);
                     format = null;
                 }
             }
@@ -36,7 +36,7 @@ namespace CTUtilCLR
                 if (format != null)
                 {
                     // アンマネージ リソースの解放
-                    Module1.free((void*)format);
+                    CoffeeTimeLib.free(format);
                     format = null;
                 }
             }

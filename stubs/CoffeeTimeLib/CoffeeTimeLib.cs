@@ -97,7 +97,7 @@ namespace CTUtilCLR
     }
 
     /// <summary>The engine's library functions: its heap and its matrix math.</summary>
-    internal static unsafe class Module1
+    internal static unsafe class CoffeeTimeLib
     {
         public static void* malloc(uint size) { return GeneralFuncs.malloc((int)size); }
         public static void free(void* p) { GeneralFuncs.free(p); }
@@ -185,7 +185,7 @@ namespace CTUtilCLR
         }
     }
 
-    /// <summary>The engine's general heap; Module1 and NativeMethods share it.</summary>
+    /// <summary>The engine's general heap; CoffeeTimeLib and NativeMethods share it.</summary>
     internal static unsafe class GeneralFuncs
     {
         public static void* malloc(int size)
@@ -233,12 +233,12 @@ namespace CTUtilCLR
             CT_Vector3_c x = cross(cam->up, z); normalize(&x);
             CT_Vector3_c y = cross(z, x);
             CT_Matrix4x4_c* v = &cam->view;
-            Module1.CT_M4x4_UnitMatrix(v);
+            CoffeeTimeLib.CT_M4x4_UnitMatrix(v);
             v->m[0] = x.x; v->m[1] = y.x; v->m[2] = z.x;
             v->m[4] = x.y; v->m[5] = y.y; v->m[6] = z.y;
             v->m[8] = x.z; v->m[9] = y.z; v->m[10] = z.z;
             v->m[12] = -dot(x, cam->position); v->m[13] = -dot(y, cam->position); v->m[14] = -dot(z, cam->position);
-            Module1.CT_M4x4_Perspective(&cam->projection, cam->fieldOfView, cam->aspect, cam->zNear, cam->zFar);
+            CoffeeTimeLib.CT_M4x4_Perspective(&cam->projection, cam->fieldOfView, cam->aspect, cam->zNear, cam->zFar);
         }
         static CT_Vector3_c sub(CT_Vector3_c a, CT_Vector3_c b) { return new CT_Vector3_c { x = a.x - b.x, y = a.y - b.y, z = a.z - b.z }; }
         static CT_Vector3_c cross(CT_Vector3_c a, CT_Vector3_c b) { return new CT_Vector3_c { x = a.y * b.z - a.z * b.y, y = a.z * b.x - a.x * b.z, z = a.x * b.y - a.y * b.x }; }
@@ -252,9 +252,9 @@ namespace CTUtilCLR
         public static CT_GraphicsInterface* ct_graphicsinterface_create()
         {
             CT_GraphicsInterface* gi = (CT_GraphicsInterface*)GeneralFuncs.malloc(sizeof(CT_GraphicsInterface));
-            Module1.CT_M4x4_UnitMatrix(&gi->world);
-            Module1.CT_M4x4_UnitMatrix(&gi->view);
-            Module1.CT_M4x4_UnitMatrix(&gi->projection);
+            CoffeeTimeLib.CT_M4x4_UnitMatrix(&gi->world);
+            CoffeeTimeLib.CT_M4x4_UnitMatrix(&gi->view);
+            CoffeeTimeLib.CT_M4x4_UnitMatrix(&gi->projection);
             return gi;
         }
         static CT_Matrix4x4_c* copyOf(CT_Matrix4x4_c* m)
