@@ -14,8 +14,8 @@ namespace NordeRel {
 			this.Beats = new List<CalnoraBeatInfo>();
 
 			// The count is read again on each pass; the row must not change while it is copied.
-			for (uint lp = 0; lp < (uint)NordeRel.NativeMethods.CALNORA_BeatRow_getCount(subTracker->Beats); lp++)
-				this.Beats.Add(new CalnoraBeatInfo(NordeRel.NativeMethods.CALNORA_BeatRow_get(subTracker->Beats, lp)));
+			for (uint lp = 0; lp < (uint)NativeMethods.CALNORA_BeatRow_getCount(subTracker->Beats); lp++)
+				this.Beats.Add(new CalnoraBeatInfo(NativeMethods.CALNORA_BeatRow_get(subTracker->Beats, lp)));
 		}
 		public float Score;
 		public List<CalnoraBeatInfo> Beats;
@@ -25,8 +25,8 @@ namespace NordeRel {
 	};
 
 	public class CalnoraBeatTracker {
-		public CalnoraBeatTracker(CalnoraSpectrumAnalyzer specpAnz) {
-			this.calnoraSpAnz = specpAnz;
+		public CalnoraBeatTracker(CalnoraSpectrumAnalyzer spectrumAnalyzer) {
+			this.calnoraSpAnz = spectrumAnalyzer;
 			// Threshold-based half-tempo check is on by default; the perceptron check stays off
 			// until enabled.
 			this.IsUseEasyHalfSpeedTrack = true;

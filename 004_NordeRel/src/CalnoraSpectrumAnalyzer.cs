@@ -1,5 +1,4 @@
 using System;
-using Microsoft.VisualC;
 
 namespace NordeRel{
 	public partial class CalnoraSpectrumAnalyzer : IDisposable {
@@ -16,17 +15,17 @@ namespace NordeRel{
 		private void OnFinalize() { release(); }
 		public unsafe int HzCount {
 			get {
-				return NordeRel.NativeMethods.CALNORA_SpectrumAnalyzer_getHzCount(spectrumAnalyzer);
+				return NativeMethods.CALNORA_SpectrumAnalyzer_getHzCount(spectrumAnalyzer);
 			}
 		}
 		public unsafe int SpectrumLength {
 			get {
-				return NordeRel.NativeMethods.CALNORA_SpectrumAnalyzer_getSlen(spectrumAnalyzer);
+				return NativeMethods.CALNORA_SpectrumAnalyzer_getSlen(spectrumAnalyzer);
 			}
 		}
 		public unsafe float HzScale {
 			get {
-				return NordeRel.NativeMethods.CALNORA_SpectrumAnalyzer_getHzScale(spectrumAnalyzer);
+				return NativeMethods.CALNORA_SpectrumAnalyzer_getHzScale(spectrumAnalyzer);
 			}
 		}
 		/// <summary>
@@ -47,7 +46,7 @@ namespace NordeRel{
 		/// <param name="outSpectrum"></param>
 		/// <param name="outRais"></param>
 		/// <returns></returns>
-		public bool AnalyzeSpectrum(float[] data, float[] outSpectrum, float[] outRais) { return AnalyzeSpectrum(data, outSpectrum, outRais, (float[])null); }
+		public bool AnalyzeSpectrum(float[] data, float[] outSpectrum, float[] outRais) { return AnalyzeSpectrum(data, outSpectrum, outRais, null); }
 		/// <summary>
 		///  解析終了処理
 		/// </summary>
