@@ -108,13 +108,13 @@ namespace OmpPluginInstaller
         {
             lock (plugins)
             {
-                List<PluginInformation> installPln = new List<PluginInformation>();
+                List<PluginInformation> installPlugins = new List<PluginInformation>();
                 foreach (int idx in lvPlugin.CheckedIndices)
                 {
-                    installPln.Add(plugins[idx]);
+                    installPlugins.Add(plugins[idx]);
                 }
 
-                FormInstallPlugin installPlugin = new FormInstallPlugin(installPln);
+                FormInstallPlugin installPlugin = new FormInstallPlugin(installPlugins);
                 installPlugin.ShowDialog(this);
             }
         }

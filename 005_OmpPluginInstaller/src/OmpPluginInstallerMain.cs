@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Web;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Lanrovia.Common;
