@@ -8,7 +8,6 @@ namespace BrasaZo
     using Lanrovia.Common;
     using Lanrovia.Common.DanceMotion;
     using Lanrovia.Common.Model;
-    using Lanrovia.Common.Analyze;
     using CTUtilCLR;
 
     public class DanceMotionContainer

@@ -28,11 +28,11 @@ namespace BrasaZo
         /// Yields 320 values: 512 bins in 128-bin bands give 4 peak magnitudes per 2048-byte block,
         /// over up to 80 blocks.
         /// </summary>
-        public static MsVector FeatureMethod2(byte[] Bytes)
+        public static MsVector FeatureMethod2(byte[] bytes)
         {
             int div = 2;
 
-            MsVector temp = new MsVector(1280/div/2);
+            MsVector features = new MsVector(1280/div/2);
 
             int th = 0;
 
@@ -41,15 +41,15 @@ namespace BrasaZo
             float[] fftX = new float[FFT_SIZE];
             float[] fftY = new float[FFT_SIZE];
 
-            if (Bytes != null)
+            if (bytes != null)
             {
                 // Reads bytes as 8-bit unsigned PCM centred on 128; a trailing partial block
                 // shorter than 2048 bytes is never used.
-                for (int buffer = 0; buffer < Bytes.Length / (2048); buffer++)
+                for (int buffer = 0; buffer < bytes.Length / (2048); buffer++)
                 {
                     float[] input = new float[2048];
-                    for (int i = 0; (i < 2048) && ((2048 * buffer) + i < Bytes.Length); i++)
-                        input[i] = (float)((Bytes[2048 * buffer + i] - 128.0) / 127.0);
+                    for (int i = 0; (i < 2048) && ((2048 * buffer) + i < bytes.Length); i++)
+                        input[i] = (float)((bytes[2048 * buffer + i] - 128.0) / 127.0);
 
                     // A real signal: the imaginary input is zero for every block.
                     WaveAnalyzer.FFT(input, new float[FFT_SIZE], ref fftX, ref fftY, size);
@@ -64,36 +64,36 @@ namespace BrasaZo
 
                         for (int inner = 0; inner < t; inner++)
                         {
-                            var d = Math.Sqrt((double)(fftX[j] * fftX[j] + fftY[j] * fftY[j]));
+                            var d = Math.Sqrt(fftX[j] * fftX[j] + fftY[j] * fftY[j]);
 
                             if (d > rate)
                                 rate = d;
                             j++;
                         }
 
-                        if (th < temp.Count)
+                        if (th < features.Count)
                         {
-                            temp[th] = rate;
+                            features[th] = rate;
                             th++;
                         }
                         else
                             break;
                     }
 
-                    if (th >= temp.Count)
+                    if (th >= features.Count)
                         break;
                 }
             }
 
             // Missing input (null or too short) leaves trailing values at zero.
-            temp = temp / 1000;
-            return temp;
+            features = features / 1000;
+            return features;
         }
 
-        public static MsVector FeatureMethod3(byte[] Bytes)
+        public static MsVector FeatureMethod3(byte[] bytes)
         {
             // 40 windows × 8 bands of 64 bins give exactly 320 values.
-            MsVector temp = new MsVector(1280/4);
+            MsVector features = new MsVector(1280/4);
 
             int th = 0;
 
@@ -103,17 +103,17 @@ namespace BrasaZo
             float[] fftX = new float[FFT_SIZE];
             float[] fftY = new float[FFT_SIZE];
 
-            if (Bytes != null)
+            if (bytes != null)
             {
                 for (int buffer = 0; buffer < num_of_buffer_divisions; buffer++)
                 {
                     float[] input = new float[2048];
 
-                    // Windows are spread evenly from the start; when Bytes is shorter than 2048
+                    // Windows are spread evenly from the start; when bytes is shorter than 2048
                     // every window starts at 0 and the remainder is zero-filled.
-                    int dis = Math.Max(0, (buffer * (Bytes.Length - 2048)) / num_of_buffer_divisions);
-                    for (int i = 0; (i < 2048) && (dis + i < Bytes.Length); i++)
-                        input[i] = (float)((Bytes[dis + i] - 128.0) / 127.0);
+                    int dis = Math.Max(0, (buffer * (bytes.Length - 2048)) / num_of_buffer_divisions);
+                    for (int i = 0; (i < 2048) && (dis + i < bytes.Length); i++)
+                        input[i] = (float)((bytes[dis + i] - 128.0) / 127.0);
 
                     // A real signal: the imaginary input is zero for every block.
                     WaveAnalyzer.FFT(input, new float[FFT_SIZE], ref fftX, ref fftY, size);
@@ -127,31 +127,31 @@ namespace BrasaZo
 
                         for (int inner = 0; inner < used; inner++)
                         {
-                            var d = Math.Sqrt((double)(fftX[j] * fftX[j] + fftY[j] * fftY[j]));
+                            var d = Math.Sqrt(fftX[j] * fftX[j] + fftY[j] * fftY[j]);
 
                             if (d > rate)
                                 rate = d;
                             j++;
                         }
 
-                        if (th < temp.Count)
+                        if (th < features.Count)
                         {
-                            temp[th] = rate;
+                            features[th] = rate;
                             th++;
                         }
                         else
                             break;
                     }
 
-                    if (th >= temp.Count)
+                    if (th >= features.Count)
                         break;
                 }
             }
 
             // Scaled by a different divisor than FeatureMethod2, so their outputs are not directly
             // comparable.
-            temp = temp / 200;
-            return temp;
+            features = features / 200;
+            return features;
         }
     }
 }

@@ -7,7 +7,6 @@ using Lanrovia.Common.DanceMotion;
 using Lanrovia.SongLoader;
 using Lanrovia.Maker;
 using System.IO;
-using System.Web;
 
 namespace BrasaZo
 {
@@ -17,12 +16,12 @@ namespace BrasaZo
     /// </summary>
     public class EvaluatorProject : IDanceMaker
     {
-        public IDanceMotion MakeDance(SongInformation songle, Lanrovia.Common.Model.IDanceModel model)
+        public IDanceMotion MakeDance(SongInformation song, Lanrovia.Common.Model.IDanceModel model)
         {
             // Combine motions for each Battuta.
             List<IDanceMotion> motions = new List<IDanceMotion>();
 
-            foreach (var battuta in songle.Battutas)
+            foreach (var battuta in song.Battutas)
             {
                 if (battuta.AssignedDanceMotion != null)
                 {
@@ -119,12 +118,10 @@ namespace BrasaZo
                 sw.WriteLine("SongName," + this.currentSongInfo.SongName);
 
                 // Make the file path relative in the save destination
-                Uri relativeUri;
                 // MusicFileName must be an absolute path, as the Uri constructor rejects relative
                 // ones.
                 Uri fileUri = new Uri(this.currentSongInfo.MusicFileName);
-                relativeUri = basePath.MakeRelativeUri(fileUri);
-                string savePathToFile = relativeUri.ToString();
+                string savePathToFile = basePath.MakeRelativeUri(fileUri).ToString();
                 // MakeRelativeUri returns an escaped, slash-separated string; unescaping restores
                 // spaces and other escaped characters (and keeps '+') before converting to Windows
                 // separators.

@@ -40,9 +40,9 @@ namespace Lanrovia.Maker
             }
         }
 
-        public IDanceMotion MakeDance(SongInformation songle, IDanceModel model)
+        public IDanceMotion MakeDance(SongInformation song, IDanceModel model)
         {
-            MotionChainCreator mm = new MotionChainCreator(songle);
+            MotionChainCreator chainCreator = new MotionChainCreator(song);
             var roopableMotions = new List<IDanceMotion>();
 
             // Retries until the chain yields at least one motion, at most MaxChainAttempts times;
@@ -56,10 +56,10 @@ namespace Lanrovia.Maker
 
                 try
                 {
-                    MotionChain chain = mm.CreateChain(motionList, model);
+                    MotionChain chain = chainCreator.CreateChain(motionList, model);
 
                     // Initialize the motions assigned to the Battuta
-                    foreach (var bt in songle.Battutas)
+                    foreach (var bt in song.Battutas)
                     {
                         // Clears earlier assignments so Battutas not covered by this chain end up
                         // with no motion.

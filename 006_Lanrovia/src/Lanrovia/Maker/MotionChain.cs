@@ -54,12 +54,8 @@ namespace Lanrovia.Maker
         /// <param name="currentTime">Current time (seconds)</param>
         public MotionChainElement GetElement(double currentTime)
         {
-            MotionChainElement ret = null;
-            int idx = GetElementIndex(currentTime);
             // Throws when the chain is empty, since index 0 is returned even with no elements.
-            ret = this.elements[idx];
-
-            return ret;
+            return this.elements[GetElementIndex(currentTime)];
         }
 
         /// <summary>

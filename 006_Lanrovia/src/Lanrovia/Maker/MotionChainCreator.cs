@@ -203,9 +203,6 @@ namespace Lanrovia.Maker {
                         currentFrase = new BattutaGroup();
                         currentFrase.Category = BattutaCategory.NormalPhrase;
                     }
-                    switch(battuta.Category) {
-                        default: break;
-                    }
                     currentFrase.Leaves.Add(battuta);
 
                 }
@@ -365,8 +362,7 @@ namespace Lanrovia.Maker {
                 // Chains are appended in phrase order. A phrase with no stored chain is skipped.
                 foreach(var battutaGroup in allPhrase) {
                     if(currentPhraseMcDic.ContainsKey(battutaGroup)) {
-                        var c = currentPhraseMcDic[battutaGroup];
-                        chain.AddChain(c);
+                        chain.AddChain(currentPhraseMcDic[battutaGroup]);
                     }
                 }
 
@@ -474,10 +470,10 @@ namespace Lanrovia.Maker {
                 // Drops motions that would run past the group's last measure. A motion covers
                 // BeatCount / 4 measures from i. For example, BeatCount 8 at i = 5 in 6 measures
                 // gives 5 + 2 - 1 = 6, which is 6 or more, so it is removed.
-                candidateMotions.RemoveAll(m => (i + (int)(m.BeatCount / 4) - 1) >= battutas.Count);
+                candidateMotions.RemoveAll(m => (i + m.BeatCount / 4 - 1) >= battutas.Count);
                 if(candidateMotions.Count == 0) {
                     candidateMotions.AddRange(motionList);
-                    candidateMotions.RemoveAll(m => (i + (int)(m.BeatCount / 4) - 1) >= battutas.Count);
+                    candidateMotions.RemoveAll(m => (i + m.BeatCount / 4 - 1) >= battutas.Count);
                 }
 
                 var nextMotions = new List<IDanceMotion>();
@@ -525,7 +521,7 @@ namespace Lanrovia.Maker {
                     }
                     if(nextMotions.Count == 0) {
                         nextMotions.AddRange(candidateMotions);
-                        nextMotions.RemoveAll(m => (i + (int)(m.BeatCount / 4) - 1) >= battutas.Count);
+                        nextMotions.RemoveAll(m => (i + m.BeatCount / 4 - 1) >= battutas.Count);
 
                         // Last resort: choose the motion, other than the previous one, with the
                         // smallest angle difference from it.
@@ -633,7 +629,7 @@ namespace Lanrovia.Maker {
                     }
                 } else if(motion.BeatCount == 4) {
                     chainElement = new MotionChainElement(motion, b.StartTime, b.EndTime, b.LastBeatTime, b);
-                    i += (int)(motion.BeatCount / 4);
+                    i += motion.BeatCount / 4;
                     if(num == 0) {
                         num = 1;
                     } else {
@@ -642,12 +638,12 @@ namespace Lanrovia.Maker {
                 } else {
                     // Motions longer than 4 beats span several measures and take their end times
                     // from the last measure they cover.
-                    if(i + (int)(motion.BeatCount / 4) - 1 >= battutas.Count) {
+                    if(i + motion.BeatCount / 4 - 1 >= battutas.Count) {
                         return null;
                     }
-                    Battuta lastB = battutas[i + (int)(motion.BeatCount / 4) - 1];
+                    Battuta lastB = battutas[i + motion.BeatCount / 4 - 1];
                     chainElement = new MotionChainElement(motion, b.StartTime, lastB.EndTime, lastB.LastBeatTime, b);
-                    i += (int)(motion.BeatCount / 4);
+                    i += motion.BeatCount / 4;
                 }
                 preMotion = motion;
                 if(chainElement != null) {
