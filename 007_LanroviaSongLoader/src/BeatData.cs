@@ -154,19 +154,19 @@ namespace Lanrovia.SongLoader
         public void AdjustBeat(double[] peekVector, double[] filterWeight)
         {
             // The beat moves to the strongest weighted peak in the window after it.
-            double temp = 0;
-            float work = this.Frame;
+            double bestPeek = 0;
+            int bestFrame = this.Frame;
             for (int fi = 0; fi < filterWeight.Length; fi++)
             {
                 int index2 = Frame + fi;
 
-                if ((index2 >= 0 && index2 < peekVector.Length) && (peekVector[index2] * filterWeight[fi] > temp))
+                if ((index2 >= 0 && index2 < peekVector.Length) && (peekVector[index2] * filterWeight[fi] > bestPeek))
                 {
-                    work = index2;
-                    temp = peekVector[index2] * filterWeight[fi];
+                    bestFrame = index2;
+                    bestPeek = peekVector[index2] * filterWeight[fi];
                 }
             }
-            Frame = (int)work;
+            Frame = bestFrame;
         }
 
         /// <summary>
@@ -217,7 +217,7 @@ namespace Lanrovia.SongLoader
 
             // The after window includes both ends, so with the same numbers it is frames 500 to
             // 620.
-            for (int i = (int)(index); i <= index + (span * readBeatNum); i++)
+            for (int i = index; i <= index + (span * readBeatNum); i++)
             {
                 if (i < 0) continue;
 

@@ -116,13 +116,13 @@ namespace Lanrovia.SongLoader
         public void refresh(object sender, EventArgs e)
         {
             // The event args travel in the sender slot; any other sender is ignored.
-            SongLoadingEventArgs ex = sender as SongLoadingEventArgs;
-            if (ex != null)
+            SongLoadingEventArgs args = sender as SongLoadingEventArgs;
+            if (args != null)
             {
-                this.label1.Text = ex.message + "  " + (ex.Progress * 100).ToString("0.00") + "%";
+                this.label1.Text = args.message + "  " + (args.Progress * 100).ToString("0.00") + "%";
                 // Progress is a fraction from 0 to 1 scaled to the bar, e.g. 0.42 with Maximum 100
                 // gives 42. ProgressBar.Value throws if the value is outside Minimum to Maximum.
-                this.pbProgress.Value = (int)(ex.Progress * this.pbProgress.Maximum);
+                this.pbProgress.Value = (int)(args.Progress * this.pbProgress.Maximum);
             }
         }
 

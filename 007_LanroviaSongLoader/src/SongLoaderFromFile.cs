@@ -136,8 +136,7 @@ namespace Lanrovia.SongLoader
                     ms2.Close();
                     ms3.Close();
 
-                    byte[] temp = ms3.ToArray();
-                    MemoryStream tempS = new MemoryStream(temp);
+                    MemoryStream tempS = new MemoryStream(ms3.ToArray());
                     using (StreamReader sr = new StreamReader(tempS))
                     {
                         Load(si, sr, isHeaderOnly);
