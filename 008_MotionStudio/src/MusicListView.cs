@@ -15,11 +15,8 @@ namespace MotionStudio
     #region fields
 
     private IMusicListViewItemsSource _itemsSource;
-    private EventHandler _selectedMusicItemsChanged;
     private bool _callingUpdateColumnWidth;
     private MusicItemColumns? _orderBy;
-    private EventHandler _orderByChanged;
-    private EventHandler<MusicItemEditedEventArgs> _musicItemEdited;
     private Font _emphasisFont;
 
     #endregion
@@ -39,9 +36,9 @@ namespace MotionStudio
 
       this.listView1.SelectedIndexChanged += (sender, e) =>
       {
-        if (this._selectedMusicItemsChanged != null)
+        if (this.SelectedMusicItemsChanged != null)
         {
-          this._selectedMusicItemsChanged(this, EventArgs.Empty);
+          this.SelectedMusicItemsChanged(this, EventArgs.Empty);
         }
       };
 
@@ -133,20 +130,7 @@ namespace MotionStudio
       }
     }
 
-    public event EventHandler SelectedMusicItemsChanged
-    {
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-      add
-      {
-        this._selectedMusicItemsChanged += value;
-      }
-
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-      remove
-      {
-        this._selectedMusicItemsChanged -= value;
-      }
-    }
+    public event EventHandler SelectedMusicItemsChanged;
 
     private void ItemsChanged(object sender, EventArgs e)
     {
@@ -260,7 +244,7 @@ namespace MotionStudio
         int areaWidth = this.listView1.ClientSize.Width - this.columnStatus.Width;
         foreach (ColumnHeader columnHeader in columnHeaders)
         {
-          columnHeader.Width = Math.Max(10, (int)Math.Floor((double)areaWidth * ((double)columnHeader.Width / (double)sumOfColumnWidth)));
+          columnHeader.Width = Math.Max(10, (int)Math.Floor(areaWidth * ((double)columnHeader.Width / sumOfColumnWidth)));
         }
       }
       catch (Exception ex)
@@ -304,43 +288,17 @@ namespace MotionStudio
             MusicItemColumns orderBy = (MusicItemColumns)columnHeader.Tag;
             columnHeader.Text = this._orderBy == orderBy ? "*" + orderBy.ToString() : orderBy.ToString();
           }
-          if (this._orderByChanged != null)
+          if (this.OrderByChanged != null)
           {
-            this._orderByChanged(this, EventArgs.Empty);
+            this.OrderByChanged(this, EventArgs.Empty);
           }
         }
       }
     }
 
-    public event EventHandler OrderByChanged
-    {
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-      add
-      {
-        this._orderByChanged += value;
-      }
+    public event EventHandler OrderByChanged;
 
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-      remove
-      {
-        this._orderByChanged -= value;
-      }
-    }
-
-    public event EventHandler<MusicItemEditedEventArgs> MusicItemEdited
-    {
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-      add
-      {
-        this._musicItemEdited += value;
-      }
-
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-      remove
-      {
-        this._musicItemEdited -= value;
-      }
-    }
+    public event EventHandler<MusicItemEditedEventArgs> MusicItemEdited;
 
     public Func<IMusicItem[], bool> MusicItemsDragEnterHandler { get; set; }
     public Func<string[], bool> FilesDragEnterHandler { get; set; }
@@ -481,10 +439,10 @@ namespace MotionStudio
     {
       try
       {
-        if (this._musicItemEdited != null)
+        if (this.MusicItemEdited != null)
         {
           var args = new MusicItemEditedEventArgs((IMusicItem)this.listView1.Items[e.Item].Tag, MusicItemColumns.Title, e.Label);
-          this._musicItemEdited(this, args);
+          this.MusicItemEdited(this, args);
           e.CancelEdit = args.Cancel;
         }
         else

@@ -40,8 +40,6 @@ namespace MotionStudio {
 				return true;
 			};
 			musicListView.FilesDragDropHandler = filenames => {
-				var dm = Lanrovia.Common.DataManager.LanroviaDataManager.GetManager();
-				var sl = new Lanrovia.SongLoader.SongLoaderOriginal();
 				var objPlayList = _sourcePlayList != null ? _sourcePlayList.SourcePlayList : null;
 				Lanrovia.Common.UI.ILanroviaTabOwner tabOwner = Lanrovia.Common.UI.LanroviaTabOwnerManager.TabOwner;
 				tabOwner.LoadSongs(filenames, objPlayList, false);

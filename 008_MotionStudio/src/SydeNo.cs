@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Lanrovia.Common.UI;
 using Lanrovia.Common.DataManager;
-using Lanrovia.SongLoader;
 
 namespace MotionStudio
 {
@@ -43,8 +42,6 @@ namespace MotionStudio
             };
             musicListView.FilesDragDropHandler = (filenames) =>
             {
-                LanroviaDataManager DataManager = LanroviaDataManager.GetManager();
-                SongLoaderOriginal SongLoaderObj = new SongLoaderOriginal();
 
                 // Both loaders get the same full file list, song loading first.
                 omp.LoadSongs(filenames, null, false);
@@ -281,19 +278,17 @@ namespace MotionStudio
 
         private void btnOpen_Click(object sender, EventArgs e)
         {
-                            var dlg = LanroviaUIResourceManager.GetAudioFileOpenDialog();
+            var dlg = LanroviaUIResourceManager.GetAudioFileOpenDialog();
 
-                // FileNames may hold several files; all are loaded together.
-                if (dlg.ShowDialog() == DialogResult.OK)
-                {
-                    LanroviaDataManager DataManager = LanroviaDataManager.GetManager();
-                    SongLoaderOriginal SongLoaderObj = new SongLoaderOriginal();
-                    var omp = LanroviaTabOwnerManager.TabOwner as ILanroviaTabOwner;
+            // FileNames may hold several files; all are loaded together.
+            if (dlg.ShowDialog() == DialogResult.OK)
+            {
+                var omp = LanroviaTabOwnerManager.TabOwner as ILanroviaTabOwner;
 
-                    omp.LoadSongs(dlg.FileNames, null, false);
-                    Util.LoadOMPFiles(dlg.FileNames);
+                omp.LoadSongs(dlg.FileNames, null, false);
+                Util.LoadOMPFiles(dlg.FileNames);
 
-                }
+            }
         }
 
         private void menuEditArtist_Click(object sender, EventArgs e)
