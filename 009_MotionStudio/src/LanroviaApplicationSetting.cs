@@ -76,9 +76,9 @@ namespace MotionStudio
         public bool IsShowMotionRemoveExp = true;
 
         public LanroviaApplicationSetting() {
-            string charGstageDataDir = Path.Combine(
+            string torsaviaDataDir = Path.Combine(
                 Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Torsavia");
-            PlayerSetting.TorsaviaDataFolder = charGstageDataDir;
+            PlayerSetting.TorsaviaDataFolder = torsaviaDataDir;
             // Every data path is built on these two, so a first run needs them.
             PlayerSetting.CharaminDataFolder = Path.Combine(LanroviaApplicationUtil.ApplicationDataDirectory, "data");
             PlayerSetting.ModelFolder = Path.Combine(LanroviaApplicationUtil.ApplicationDataDirectory, "models");

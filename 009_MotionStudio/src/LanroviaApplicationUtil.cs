@@ -42,9 +42,7 @@ namespace MotionStudio
 		{
 			get
 			{
-				string text = "";
-				text = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-				return Path.Combine(text, "CharaminOMP" + Resource.BetaSign);
+				return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "CharaminOMP" + Resource.BetaSign);
 			}
 		}
 
@@ -60,8 +58,7 @@ namespace MotionStudio
 		{
 			get
 			{
-				string path = "setting.ini";
-				return Path.Combine(ApplicationDataDirectory, path);
+				return Path.Combine(ApplicationDataDirectory, "setting.ini");
 			}
 		}
 
@@ -89,8 +86,7 @@ namespace MotionStudio
 		{
 			get
 			{
-				string path = "charload.ini";
-				return Path.Combine(ModelFileCasheFolder, path);
+				return Path.Combine(ModelFileCasheFolder, "charload.ini");
 			}
 		}
 
@@ -98,8 +94,7 @@ namespace MotionStudio
 		{
 			get
 			{
-				string path = "resourcePaths.ini";
-				return Path.Combine(AnalyzedMusicSaveFolder, path);
+				return Path.Combine(AnalyzedMusicSaveFolder, "resourcePaths.ini");
 			}
 		}
 
@@ -115,7 +110,7 @@ namespace MotionStudio
 		{
 			get
 			{
-				return new string[19]
+				return new string[]
 				{
 					"Hips",
 					"Chest",
@@ -244,8 +239,7 @@ namespace MotionStudio
 		{
 			get
 			{
-				string path = "motionpacks.ini";
-				return Path.Combine(ModelFileCasheFolder, path);
+				return Path.Combine(ModelFileCasheFolder, "motionpacks.ini");
 			}
 		}
 
@@ -305,8 +299,7 @@ namespace MotionStudio
 		{
 			get
 			{
-				string path = "stageload.ini";
-				return Path.Combine(ModelFileCasheFolder, path);
+				return Path.Combine(ModelFileCasheFolder, "stageload.ini");
 			}
 		}
 
@@ -341,13 +334,13 @@ namespace MotionStudio
 			}
 			// The file name is the MD5 of mpo.ToString(), so two objects with the same text
 			// overwrite each other's file.
-			string result = AnalyzedMusicSaveFolder + "\\" + GetMD5String(mpo.ToString()) + ".mpo";
-			using (StreamWriter output = new StreamWriter(result))
+			string fileName = AnalyzedMusicSaveFolder + "\\" + GetMD5String(mpo.ToString()) + ".mpo";
+			using (StreamWriter output = new StreamWriter(fileName))
 			{
 				mpo.SaveToFile(output);
 			}
-			AddResource(DataResourceType.PlayableObject, result);
-			mpo.SavedFileName = result;
+			AddResource(DataResourceType.PlayableObject, fileName);
+			mpo.SavedFileName = fileName;
 			manager.AddPlayableObject(mpo);
 			return true;
 		}
@@ -374,9 +367,9 @@ namespace MotionStudio
 			// The name keeps the song's base name for readability and adds an MD5 of the full
 			// music path. Example: two "song.mp3" files in different folders get two different
 			// "song_<hash>.mmax" files.
-			string text = si.SavedFileName = AnalyzedMusicSaveFolder + "\\" + Path.GetFileNameWithoutExtension(si.MusicFileName) + "_" + GetMD5String(si.MusicFileName) + ".mmax";
+			string fileName = si.SavedFileName = AnalyzedMusicSaveFolder + "\\" + Path.GetFileNameWithoutExtension(si.MusicFileName) + "_" + GetMD5String(si.MusicFileName) + ".mmax";
 			SongLoaderFromFile.SaveMMAX(si);
-			AddResource(DataResourceType.SongInformation, text);
+			AddResource(DataResourceType.SongInformation, fileName);
 			manager.AddSongInformation(si);
 			return true;
 		}
@@ -512,8 +505,9 @@ namespace MotionStudio
 						// Each remaining line becomes one DataResourcePath. A read or parse
 						// failure is logged and stops the loop, but entries added before it stay
 						// in the list.
-						for (; streamReader.Peek() > -1; result.Add(new DataResourcePath(streamReader.ReadLine())))
+						while (streamReader.Peek() > -1)
 						{
+							result.Add(new DataResourcePath(streamReader.ReadLine()));
 						}
 					}
 					catch (Exception ex)
@@ -534,21 +528,21 @@ namespace MotionStudio
 			// Each encoder has its own ini named after encoder.Name. A bad line shows an error
 			// dialog and loading goes on with the next line. Returns true whenever the file
 			// exists, even if some lines failed.
-			string text = Path.Combine(ApplicationDataDirectory, encoder.Name + ".ini");
-			if (File.Exists(text))
+			string fileName = Path.Combine(ApplicationDataDirectory, encoder.Name + ".ini");
+			if (File.Exists(fileName))
 			{
-				using (StreamReader streamReader = new StreamReader(text))
+				using (StreamReader streamReader = new StreamReader(fileName))
 				{
 					while (streamReader.Peek() > -1)
 					{
-						string text2 = streamReader.ReadLine();
+						string line = streamReader.ReadLine();
 						try
 						{
-							Api.LoadSettingParams(encoder.SettingObject, text2);
+							Api.LoadSettingParams(encoder.SettingObject, line);
 						}
 						catch (Exception ex)
 						{
-							LanroviaErrorManager.ShowErrorDialog(text2, ex);
+							LanroviaErrorManager.ShowErrorDialog(line, ex);
 						}
 					}
 				}
@@ -649,10 +643,10 @@ namespace MotionStudio
 			{
 				return;
 			}
-			string text = Path.Combine(ApplicationDataDirectory, encoder.Name + ".ini");
+			string fileName = Path.Combine(ApplicationDataDirectory, encoder.Name + ".ini");
 			// This overwrites the file. If saving throws, the file is left empty or partly
 			// written.
-			using (StreamWriter output = new StreamWriter(text, append: false))
+			using (StreamWriter output = new StreamWriter(fileName, append: false))
 			{
 				try
 				{
@@ -676,10 +670,9 @@ namespace MotionStudio
 			try
 			{
 				Service service = new Service();
-				string errorLog = message;
 				// With an exception its message and stack trace are sent, and the trace argument
 				// is ignored. Without one, the trace argument is sent instead.
-				errorLog = ((ex == null) ? (errorLog + "\r\n" + trace) : (errorLog + "\r\n" + ex.Message + "\r\n" + ex.StackTrace));
+				string errorLog = (ex == null) ? message + "\r\n" + trace : message + "\r\n" + ex.Message + "\r\n" + ex.StackTrace;
 				service.AddError(setting.ClientID, VersionString, errorLog);
 			}
 			catch
@@ -776,57 +769,57 @@ namespace MotionStudio
 					SystemInfo systemInfo = new SystemInfo();
 					systemInfo.clientId = setting.ClientID;
 					systemInfo.version = VersionString;
-					ManagementClass managementClass = new ManagementClass("Win32_Processor");
-					foreach (ManagementObject instance in managementClass.GetInstances())
+					ManagementClass processorClass = new ManagementClass("Win32_Processor");
+					foreach (ManagementObject instance in processorClass.GetInstances())
 					{
 						// Only the first processor is reported. MaxClockSpeed is divided by 1000
 						// for GHz, so for example 3400 is shown as "3.40GHz".
-						float num = float.Parse(instance["MaxClockSpeed"].ToString());
-						num /= 1000f;
-						systemInfo.cpu = $"{instance["Name"]} {num.ToString("0.00")}GHz";
+						float clockGHz = float.Parse(instance["MaxClockSpeed"].ToString());
+						clockGHz /= 1000f;
+						systemInfo.cpu = $"{instance["Name"]} {clockGHz.ToString("0.00")}GHz";
 						break;
 					}
-					ManagementClass managementClass2 = new ManagementClass("Win32_OperatingSystem");
-					foreach (ManagementObject instance2 in managementClass2.GetInstances())
+					ManagementClass operatingSystemClass = new ManagementClass("Win32_OperatingSystem");
+					foreach (ManagementObject operatingSystem in operatingSystemClass.GetInstances())
 					{
 						// The last instance wins here. TotalVisibleMemorySize is sent as reported,
 						// without changing units.
-						systemInfo.memory = (int)float.Parse(instance2["TotalVisibleMemorySize"].ToString());
+						systemInfo.memory = (int)float.Parse(operatingSystem["TotalVisibleMemorySize"].ToString());
 					}
 					systemInfo.gpu1 = "";
 					systemInfo.gpu2 = "";
 					ManagementObjectCollection instances = new ManagementClass("Win32_VideoController").GetInstances();
-					int num2 = 0;
+					int gpuCount = 0;
 					// At most two adapters are recorded. Both fields start empty so a missing
 					// adapter is sent as "".
-					foreach (ManagementObject @object in instances)
+					foreach (ManagementObject videoController in instances)
 					{
-						string text = $"{@object["Name"]}";
-						switch (num2)
+						string name = $"{videoController["Name"]}";
+						switch (gpuCount)
 						{
 						case 0:
-							systemInfo.gpu1 = text;
+							systemInfo.gpu1 = name;
 							break;
 						case 1:
-							systemInfo.gpu2 = text;
+							systemInfo.gpu2 = name;
 							break;
 						}
-						num2++;
-						if (num2 == 2)
+						gpuCount++;
+						if (gpuCount == 2)
 						{
 							break;
 						}
 					}
-					ManagementClass managementClass3 = new ManagementClass("Win32_OperatingSystem");
-					ManagementObjectCollection instances2 = managementClass3.GetInstances();
-					foreach (ManagementObject item in instances2)
+					ManagementClass languageClass = new ManagementClass("Win32_OperatingSystem");
+					ManagementObjectCollection languageInstances = languageClass.GetInstances();
+					foreach (ManagementObject item in languageInstances)
 					{
 						systemInfo.os = item["Caption"].ToString();
 						systemInfo.language = item["OSLanguage"].ToString();
 						item.Dispose();
 					}
-					instances2.Dispose();
-					managementClass3.Dispose();
+					languageInstances.Dispose();
+					languageClass.Dispose();
 					systemInfo.others = "";
 					service.AddSystemInfoAsync(systemInfo);
 				}).BeginInvoke(null, null);

@@ -81,8 +81,7 @@ namespace MotionStudio {
         /// has no tab.
         /// </summary>
         public override string ToString() {
-            string retStr = DataType.ToString() + "\t" + DataPath;
-            return retStr;
+            return DataType.ToString() + "\t" + DataPath;
         } 
     }
 
