@@ -68,7 +68,7 @@ namespace OMPPlugins
             // The converter must finish before its output file is read; standard output is read
             // only after exit.
             p.WaitForExit();
-            string m = p.StandardOutput.ReadToEnd();
+            p.StandardOutput.ReadToEnd();
 
             byte[] result = null;
             WaveFileFormat wff;
@@ -169,7 +169,7 @@ namespace OMPPlugins
                 psi.RedirectStandardOutput = true;
                 Process p = Process.Start(psi);
                 p.WaitForExit();
-                string m = p.StandardOutput.ReadToEnd();
+                p.StandardOutput.ReadToEnd();
                 // A failed conversion would leave the previous song in the shared play file.
                 bool converted = p.ExitCode == 0;
                 p.Close();
@@ -228,9 +228,7 @@ namespace OMPPlugins
 
         private AudioFileInformation readTagInfoFromWaveFile(string waveFileName)
         {
-            AudioFileInformation afi;
-
-            afi = new AudioFileInformation();
+            AudioFileInformation afi = new AudioFileInformation();
             byte[] bytLISTData = readListFromWaveFile(waveFileName);
 
             // Null means the converted file had no LIST chunk, so the caller keeps the file-name
@@ -242,7 +240,7 @@ namespace OMPPlugins
                 using (BinaryReader brList = new BinaryReader(new MemoryStream(bytLISTData)))
                 {
                     // Skips the four-byte list type that precedes the sub-chunks.
-                    Encoding.ASCII.GetString(brList.ReadBytes(4));
+                    brList.ReadBytes(4);
                     while (brList.PeekChar() > -1)
                     {
                         string strTagName = Encoding.ASCII.GetString(brList.ReadBytes(4));
@@ -290,16 +288,13 @@ namespace OMPPlugins
                 using (BinaryReader br = new BinaryReader(fs))
                 {
                     //"RIFF"
-                    byte[] RIFF = new byte[4];
-                    RIFF = br.ReadBytes(4);
-                    string strRIFF = Encoding.ASCII.GetString(RIFF);
+                    br.ReadBytes(4);
 
                     //全体Size
-                    int RIFFsize = br.ReadInt32();
+                    br.ReadInt32();
 
                     //"WAVE"
-                    byte[] WAVE = br.ReadBytes(4);
-                    string strWAVE = Encoding.ASCII.GetString(WAVE);
+                    br.ReadBytes(4);
 
                     // Walks the top-level chunks after the 12-byte RIFF header; each is a 4-byte
                     // id plus a 4-byte little-endian size. If several LIST chunks exist, the last
