@@ -16,12 +16,12 @@ namespace BrasaZo
     /// </summary>
     public class EvaluatorProject : IDanceMaker
     {
-        public IDanceMotion MakeDance(SongInformation song, Lanrovia.Common.Model.IDanceModel model)
+        public IDanceMotion MakeDance(SongInformation songle, Lanrovia.Common.Model.IDanceModel model)
         {
             // Combine motions for each Battuta.
             List<IDanceMotion> motions = new List<IDanceMotion>();
 
-            foreach (var battuta in song.Battutas)
+            foreach (var battuta in songle.Battutas)
             {
                 if (battuta.AssignedDanceMotion != null)
                 {

@@ -10,6 +10,6 @@ namespace Lanrovia.Common
         /// Analyses the motions on the model; run before MakeDance.
         /// </summary>
         void AnalyzeMotions(IDanceModel danceModel);
-        IDanceMotion MakeDance(SongInformation song, IDanceModel model);
+        IDanceMotion MakeDance(SongInformation songle, IDanceModel model);
     }
 }

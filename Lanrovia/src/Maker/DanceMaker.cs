@@ -40,9 +40,9 @@ namespace Lanrovia.Maker
             }
         }
 
-        public IDanceMotion MakeDance(SongInformation song, IDanceModel model)
+        public IDanceMotion MakeDance(SongInformation songle, IDanceModel model)
         {
-            MotionChainCreator chainCreator = new MotionChainCreator(song);
+            MotionChainCreator chainCreator = new MotionChainCreator(songle);
             var roopableMotions = new List<IDanceMotion>();
 
             // Retries until the chain yields at least one motion, at most MaxChainAttempts times;
@@ -59,7 +59,7 @@ namespace Lanrovia.Maker
                     MotionChain chain = chainCreator.CreateChain(motionList, model);
 
                     // Initialize the motions assigned to the Battuta
-                    foreach (var bt in song.Battutas)
+                    foreach (var bt in songle.Battutas)
                     {
                         // Clears earlier assignments so Battutas not covered by this chain end up
                         // with no motion.
