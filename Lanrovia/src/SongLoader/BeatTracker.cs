@@ -351,8 +351,6 @@ namespace Lanrovia.SongLoader
                 task.TaskCount = procCount;
             }
 
-            int count = tasks.Count;
-
             return tasks;
         }
 

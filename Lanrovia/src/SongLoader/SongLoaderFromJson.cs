@@ -134,7 +134,7 @@ namespace Lanrovia.SongLoader
 				// 1200 with length 800 gives 12 s to 20 s.
 				foreach (Segment_Info segmentInfo in segments)
 				{
-					float length = (float)segmentInfo.segment_length / 100;
+					float length = segmentInfo.segment_length / 100;
 					for (int i = 0; i < segmentInfo.start_frames.Length; i++)
 					{
 						float time = segmentInfo.start_frames[i];
@@ -163,7 +163,7 @@ namespace Lanrovia.SongLoader
         // JSONをパースしてアプリケーションで扱いやすいオブジェクト型に変換する
         private static SonfAnalyzeInfo loadFromJsonString(string json)
         {
-            SonfAnalyzeInfo songInfo = new SonfAnalyzeInfo();
+            SonfAnalyzeInfo songInfo;
             DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(SonfAnalyzeInfo));
             // The string is encoded as UTF-16, which the serializer detects itself from the bytes.
             byte[] byteArray = System.Text.Encoding.Unicode.GetBytes(json);
