@@ -118,13 +118,9 @@ namespace CTUtilCLR {
 				}
 
 				// The output arrays need at least vertex.Length entries.
-				CtVector3D pos = CtMatrix4x4.Mulv3xM4( v.Position, mat );
-				tranceformedPositions[i] = pos;
-				CtVector3D normal = CtMatrix4x4.Mulv3xM4N( v.Normal, mat );
-				tranceformedNormals[i] = normal;
+				tranceformedPositions[i] = CtMatrix4x4.Mulv3xM4( v.Position, mat );
+				tranceformedNormals[i] = CtMatrix4x4.Mulv3xM4N( v.Normal, mat );
 			}
-			
-			return;
 		}
 
 		/// <summary>
