@@ -44,8 +44,7 @@ namespace CTUtilCLR
             // アンマネージドリソースの解放
             if (canvasCLR != null)
             {
-                CT_UIWMCanvasCLR* c = canvasCLR;
-                ct_uiwmcanvasclr_Dispose(c, 1);
+                ct_uiwmcanvasclr_Dispose(canvasCLR, 1);
                 // The field is cleared after the native dispose, so later calls never free it
                 // twice.
                 canvasCLR = null;
